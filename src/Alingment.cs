@@ -1,0 +1,13 @@
+/// <summary>
+/// Factions used to decide the winner; Draw means nobody won.
+/// </summary>
+public enum Alingment
+{
+    nul,
+    Mafia,
+    Town,
+    SerialKiller,
+    Witch,
+    Arsonist,
+    Draw
+}

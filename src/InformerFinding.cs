@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Has no members, so it only marks the object it is attached to.
+/// </summary>
+public class InformerFinding : MonoBehaviour
+{
+}

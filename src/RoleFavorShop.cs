@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+public class RoleFavorShop : MonoBehaviour
+{
+	public RoleType role;
+	public int cost;
+
+	public void Buy() {
+		string result = Internet.GetDataFrom("BuyFavorRole.php?id=" + FindObjectOfType<PrivateStuff>().player.id + "&role=" + (int)role + "&cost=" + cost);
+		if (result == "Error") {
+			FindObjectOfType<ShopManager>().NotEnoughMoney();
+
+		} else {
+			StartCoroutine(GetStuff());
+		}
+	}
+
+	IEnumerator GetStuff(){
+		yield return new WaitForSeconds(0.5f);
+		string user = PlayerPrefs.GetString ("User");
+		string pass = PlayerPrefs.GetString ("Pass");
+
+		string result1 = Internet.GetDataFrom("Login.php?name=\""+user+"\"&pass=\""+pass+"\"");
+
+		if(result1!="Error"){
+			FindObjectOfType<PrivateStuff>().player = JsonUtility.FromJson<Player>(result1);
+		}
+		
+
+	}
+}

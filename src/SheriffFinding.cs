@@ -1,0 +1,10 @@
+/// <summary>
+/// Result a sheriff check returns.
+/// </summary>
+public enum SheriffFinding
+{
+    Mafia,
+    Unsuspicious,
+    SerialKiller,
+    NotASheriff
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+
+public class SimpleAds : MonoBehaviour
+{
+    
+}
