@@ -3,7 +3,7 @@
 /// </summary>
 public enum Alingment
 {
-    nul,
+    None,
     Mafia,
     Town,
     SerialKiller,

@@ -5,32 +5,6 @@ using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public enum Vote
-{
-    Abstain,
-    Guilty,
-    Innocent
-}
-
-
-public enum GameState
-{
-    ConversionToDay,
-    Voting,
-    ConversionToNight,
-    ConversionToMakingActions,
-    MakingAction,
-    ConversionToConversionToDay,
-    ConversionToTrial,
-    Trial,
-    GuiltyVoting,
-    SendVotes,
-    ShowResultsOfVotes,
-    BeforeShowResults,
-    Execution,
-    EndGame
-}
-
 public class GameManager : MonoBehaviour
 {
     public float radius;
@@ -387,7 +361,7 @@ public class GameManager : MonoBehaviour
             if (skipped >= (Ethan.EthansAlive % 2 == 0 ? Ethan.EthansAlive / 2 + 1 : (Ethan.EthansAlive + 1) / 2) && !this.skipped)
             {
 
-                var data =
+                var skipData =
                     Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(4).ToString("yyyy-MM-dd HH:mm:ss") + "'");
                 this.skipped = true;
             }
@@ -402,7 +376,7 @@ public class GameManager : MonoBehaviour
                 {
                     didStartTrial = true;
 
-                    var data =
+                    var trialData =
                     Internet.GetDataFrom("SetEndDefenceDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(45f).ToString("yyyy-MM-dd HH:mm:ss") + "'");
                 }
 
@@ -571,6 +545,7 @@ public class GameManager : MonoBehaviour
                     {
                         if (GetMyEthan().Accused) message = "You are innocent. Continue with voting.";
                         else message = "The accused was found innocent. Continue with voting.";
+                        StartCoroutine(DoNotKillingStuff());
                     }
 
                     FindObjectOfType<WriteMessage>().Send(message, 4);

@@ -13,7 +13,7 @@ public static class Internet {
 	public static string GetDataFrom(string url){
 
 
-		try { string MySite = "https://game-server.example/";
+		try { string MySite = Environment.GetEnvironmentVariable("GAME_SERVER") ?? "https://game-server.example/";
 			url = MySite + url;
 
 			string info =string.Empty;
@@ -46,7 +46,7 @@ public static class Internet {
 	}
 
 	public static void SendDataTo(string url){
-		try { string MySite = "https://game-server.example/";
+		try { string MySite = Environment.GetEnvironmentVariable("GAME_SERVER") ?? "https://game-server.example/";
 			url = MySite + url;
 
 			string info =string.Empty;

@@ -16,6 +16,11 @@ public class Name : NetworkBehaviour
         transform.GetChild(0).GetComponent<Text>().text = name;
     }
 
+    public void CallRpcSpawnOnServer(string name)
+    {
+        RpcSpawnOnServer(name);
+    }
+
     // Use this for initialization
     void Start()
     {

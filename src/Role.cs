@@ -247,8 +247,6 @@ public class Role  {
         {
             switch (roletype)
             {
-                // The Romanian branch has no Arsonist case, so in Romanian an Arsonist falls
-                // through to "Not Set" while English returns "Arsonist".
                 case RoleType.SerialKiller:
                     return "Serial Killer";
                 
@@ -301,7 +299,8 @@ public class Role  {
                 case RoleType.Veteran:
                     return "Veteran";
 
-
+                case RoleType.Arsonist:
+                    return "Arsonist";
 
             }
         }

@@ -66,6 +66,8 @@ public class RoleDistributor : NetworkBehaviour
     {
         for(int i = 0; i < 15; i++)
         {
+            RolesToGive.Add(new Role(0, i));
+            PlayerRoles.Add(0);
         }
     }
     /// <summary>

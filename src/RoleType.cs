@@ -24,5 +24,6 @@ public enum RoleType
     NeutralInnocent = 15,
     SerialKiller = 16,
     Arsonist = 17,
-    Veteran = 18
+    Veteran = 18,
+    Guard = 19
 }

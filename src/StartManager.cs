@@ -87,7 +87,12 @@ public class StartManager : NetworkBehaviour
 
     public void UpdateIp()
     {
-
+        string ip = GameObject.Find("IpField").GetComponent<InputField>().text;
+        PlayerPrefs.SetString("LastAdress", ip);
+        lookingForServer = true;
+        spawn = Instantiate(findingGameObject, canvas.transform);
+        networkManager.networkAddress = ip;
+        networkManager.StartClient();
     }
 
     public Text registerError;

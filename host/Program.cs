@@ -1,0 +1,31 @@
+// The start: plays Unity's part for the game's scripts. It loads scene 0, runs about 30 frames a
+// second and carries out the input lines it reads, typed or from a file, until `quit`.
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main()
+    {
+        ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                lines.Enqueue(line);
+            }
+        }) { IsBackground = true }.Start();
+        Commands.Boot();
+        while (!Engine.Quitting)
+        {
+            while (!Engine.Quitting && lines.TryDequeue(out string line))
+            {
+                Console.Write(Commands.Run(line).TrimEnd() is string shown && shown.Length > 0 ? shown + "\n" : "");
+            }
+            Commands.Frame();
+        }
+    }
+}
