@@ -260,6 +260,7 @@ public static class Scenes
         go.AddComponent<Image>();
         Chat chat = go.AddComponent<Chat>();
         chat.WhereToWrite = Label("Text", go).GetComponent<Text>();
+        chat.myImage = go.GetComponent<Image>();
         chat.OpacColor = new Color32(0, 0, 0, 200);
         return go;
     }

@@ -16,6 +16,7 @@ using Xunit;
 /// </summary>
 public abstract class Play
 {
+
     protected static readonly GameServer.Server Server = new GameServer.Server();
     static readonly string Site;
     static readonly HttpClient Http = new HttpClient();
@@ -98,6 +99,7 @@ public abstract class Play
     /// <summary>Starts the game: the loader, then the start screen.</summary>
     protected static void Boot()
     {
+        Engine.Reset();
         Commands.Boot();
         Assert.True(Until(() => Engine.CurrentScene == 1 && Find<StartManager>() != null, 5));
         Wait(0.2);
@@ -112,5 +114,90 @@ public abstract class Play
         PlayerPrefs.SetString("Pass", "secret");
         Boot();
         return Server.Account(name);
+    }
+
+    /// <summary>A logged-in host in its new lobby, with bots joined through the server's pages.</summary>
+    protected static GameServer.Player[] Lobby(int bots)
+    {
+        GameServer.Player me = LoggedIn();
+        Do("press StartManager.CreateGame", "type LobbyNameField room" + me.id, "press StartManager.CreateGameIndeed");
+        Assert.True(Until(() => Engine.CurrentScene == 2, 2));
+        GameServer.Player[] players = new[] { me }.Concat(Enumerable.Range(0, bots).Select(i =>
+        {
+            string name = NewName();
+            Page("Register.php?name=\"" + name + "\"&pass=\"secret\"");
+            Page("JoinLobby.php?lobbyName=\"room" + me.id + "\"&id=\"" + Server.Account(name).id + "\"");
+            return Server.Account(name);
+        })).ToArray();
+        Assert.True(Until(() => Stuff.playersList?.values.Length == bots + 1, 5));
+        Wait(0.1);
+        return players;
+    }
+
+    /// <summary>
+    /// A started game: the player with the first role, bots with the others. The engine runs four
+    /// times faster; the phase dates, which the scripts read from the clock, are written by the test.
+    /// </summary>
+    protected static GameServer.Player[] Game(params RoleType[] roles)
+    {
+        Time.timeScale = 4;
+        GameServer.Player[] players = Lobby(roles.Length - 1);
+        Time.timeScale = 4;
+        foreach (RoleType role in roles)
+        {
+            Do("press LobbyManager.AddRole " + (int)role);
+        }
+        Page("StartGame.php?lobbyId=" + players[0].lobbyId + "&time='" + Date(2.5) + "'");
+        for (int i = 0; i < roles.Length; i++)
+        {
+            players[i].role = (int)roles[i];
+        }
+        Assert.True(Until(() => Find<GameManager>()?.ethans.Length == roles.Length, 10));
+        return players;
+    }
+
+    static string Date(double seconds)
+    {
+        return DateTime.Now.AddSeconds(seconds).ToString("yyyy-MM-dd HH:mm:ss");
+    }
+
+    protected static void Phase(string page, GameServer.Player host, double seconds)
+    {
+        Page(page + "?lobbyId=" + host.lobbyId + "&time='" + Date(seconds) + "'");
+    }
+
+    protected static bool PhaseSet(string date, GameServer.Player host)
+    {
+        return Page("GetLobbyState.php?lobbyId=" + host.lobbyId).Contains("\"" + date + "\":\"2");
+    }
+
+    /// <summary>Ends the day now and waits until the player may act at night.</summary>
+    protected static void ToNight(GameServer.Player host)
+    {
+        Phase("SetEndDayDate.php", host, 0);
+        Assert.True(Until(() => Find<GameManager>().canUseActions, 10));
+    }
+
+    /// <summary>Ends the night as soon as the host has dated it, and waits for the dawn's results.</summary>
+    protected static void ToDay(GameServer.Player host)
+    {
+        Assert.True(Until(() => PhaseSet("endNightDate", host), 10));
+        Phase("SetEndNightDate.php", host, 0);
+        Assert.True(Until(() => Find<GameManager>().canVote, 15));
+    }
+
+    protected static void Act(GameServer.Player player, GameServer.Player target, int which = 1)
+    {
+        Page("Target" + which + ".php?id=" + player.id + "&target=" + target.id);
+    }
+
+    protected static void Vote(GameServer.Player player, int target)
+    {
+        Page("Vote.php?id=" + player.id + "&target=" + target);
+    }
+
+    protected static Ethan Figure(GameServer.Player player)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Ethan>().First(e => e.playerId == player.id);
     }
 }

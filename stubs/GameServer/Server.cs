@@ -260,7 +260,11 @@ namespace GameServer
                     lobby.endDayDate = page == "SetEndDayDate.php" ? Value(q, "time") : "";
                     lobby.endNightDate = page == "SetEndNightDate.php" ? Value(q, "time") : "";
                     lobby.endDefenceDate = page == "SetEndDefenceDate.php" ? Value(q, "time") : "";
-                    players.Where(p => p.lobbyId == lobby.id).ToList().ForEach(p => p.votes = -1);
+                    if (page != "SetEndDefenceDate.php")
+                    {
+                        // A trial keeps the day's votes: the phones find the accused from them.
+                        players.Where(p => p.lobbyId == lobby.id).ToList().ForEach(p => p.votes = -1);
+                    }
                     return "";
                 case "Vote.php":
                     player.votes = Int("target");

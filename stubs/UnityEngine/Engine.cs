@@ -307,11 +307,7 @@ namespace UnityEngine
             frameCount++;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            foreach (Behaviour b in Running().Where(b => !b.started))
-            {
-                b.started = true;
-                Send(b, "Start");
-            }
+            Starts();
             foreach (string message in new[] { "FixedUpdate", "Update" })
             {
                 foreach (Behaviour b in Running().Where(b => b.started))
@@ -347,12 +343,21 @@ namespace UnityEngine
             }
         }
 
+        static void Starts()
+        {
+            foreach (Behaviour b in Running().Where(b => !b.started))
+            {
+                b.started = true;
+                Send(b, "Start");
+            }
+        }
+
         internal static void RequestScene(int index)
         {
             pendingScene = index;
         }
 
-        /// <summary>Replaces every object that DontDestroyOnLoad did not keep with the objects of scene N.</summary>
+        /// <summary>Replaces every object that DontDestroyOnLoad did not keep with the objects of scene N, which start at once.</summary>
         public static void LoadNow(int index)
         {
             foreach (GameObject go in world.Where(g => g.transform.parent == null && !g.kept).ToList())
@@ -374,6 +379,7 @@ namespace UnityEngine
             {
                 Awaken(go);
             }
+            Starts();
         }
 
         /// <summary>The back key or another key, down for the next frame.</summary>
