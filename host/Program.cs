@@ -23,7 +23,15 @@ public static class Program
         {
             while (!Engine.Quitting && lines.TryDequeue(out string line))
             {
-                Console.Write(Commands.Run(line).TrimEnd() is string shown && shown.Length > 0 ? shown + "\n" : "");
+                try
+                {
+                    string shown = Commands.Run(line).TrimEnd();
+                    Console.Write(shown.Length > 0 ? shown + "\n" : "");
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("can't carry out \"" + line + "\": " + e.Message);
+                }
             }
             Commands.Frame();
         }

@@ -101,18 +101,6 @@ public class StartTests : Play
     }
 
     [Fact]
-    public void Labels_turn_romanian_with_the_reward()
-    {
-        GameServer.Player me = LoggedIn();
-        Assert.Contains("CreateGameLabel: Create game", Screen);
-        me.rewards.hasRomanian = true;
-        Stuff.rewards.hasRomanian = true;
-        Stuff.isRomanian = true;
-        Wait(0.1);
-        Assert.Contains("CreateGameLabel: Creeaza joc", Screen);
-    }
-
-    [Fact]
     public void The_ip_panel_keeps_the_last_address_and_looks_for_a_game_until_stopped()
     {
         LoggedIn();

@@ -88,11 +88,6 @@ namespace GameServer
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        public void Stop()
-        {
-            listener.Close();
-        }
-
         /// <summary>Lets a reward code exist: for tests only; the server knows none.</summary>
         public void AddCode(string code, string reward)
         {

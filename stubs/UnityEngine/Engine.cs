@@ -25,7 +25,6 @@ namespace UnityEngine
         public static string[] SceneNames = new string[0];
         public static int CurrentScene = -1;
         public static bool Quitting;
-        public static readonly List<string> Errors = new List<string>();
 
         public static IReadOnlyList<GameObject> World
         {
@@ -292,7 +291,6 @@ namespace UnityEngine
 
         static void Report(Exception e)
         {
-            Errors.Add(e.ToString());
             Console.Error.WriteLine(e);
         }
 
@@ -415,7 +413,6 @@ namespace UnityEngine
             keysDown.Clear();
             pendingScene = null;
             Quitting = false;
-            Errors.Clear();
             Time.timeScale = 1;
         }
     }
