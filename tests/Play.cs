@@ -140,7 +140,6 @@ public abstract class Play
     /// </summary>
     protected static GameServer.Player[] Game(params RoleType[] roles)
     {
-        Time.timeScale = 4;
         GameServer.Player[] players = Lobby(roles.Length - 1);
         Time.timeScale = 4;
         foreach (RoleType role in roles)

@@ -35,6 +35,7 @@ public class TutorialTests : Play
         Assert.True(Until(() => Engine.CurrentScene == 6, 10));
         Assert.True(Shows("NameLabel: Duck Thor", 2));
         Assert.Contains("RoleName: Escort", Screen);
-        Assert.True(Until(() => Engine.CurrentScene == 1, 60));
+        Assert.True(Shows("TownWonPanel: Town won", 5));
+        Assert.True(Until(() => Engine.CurrentScene == 1, 10));
     }
 }

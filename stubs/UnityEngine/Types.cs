@@ -172,15 +172,15 @@ namespace UnityEngine
     /// <summary>Settings kept in the file PlayerPrefs.txt of the folder the game runs in.</summary>
     public static class PlayerPrefs
     {
-        const string File = "PlayerPrefs.txt";
+        const string FileName = "PlayerPrefs.txt";
 
         static Dictionary<string, string> Read()
         {
-            if (!System.IO.File.Exists(File))
+            if (!File.Exists(FileName))
             {
                 return new Dictionary<string, string>();
             }
-            return System.IO.File.ReadAllLines(File).Select(l => l.Split('\t', 2)).ToDictionary(p => p[0], p => p[1]);
+            return File.ReadAllLines(FileName).Select(l => l.Split('\t', 2)).ToDictionary(p => p[0], p => p[1]);
         }
 
         public static string GetString(string key)
@@ -192,7 +192,7 @@ namespace UnityEngine
         {
             Dictionary<string, string> all = Read();
             all[key] = value.Replace('\n', ' ');
-            System.IO.File.WriteAllLines(File, all.Select(p => p.Key + "\t" + p.Value));
+            File.WriteAllLines(FileName, all.Select(p => p.Key + "\t" + p.Value));
         }
     }
 
