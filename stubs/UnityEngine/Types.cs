@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine: values, components without behaviour, attributes, settings and JSON.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -107,7 +106,7 @@ namespace UnityEngine
 
         public static int Range(int minInclusive, int maxExclusive)
         {
-            return maxExclusive <= minInclusive ? minInclusive : random.Next(minInclusive, maxExclusive);
+            return random.Next(minInclusive, maxExclusive);
         }
     }
 
@@ -217,20 +216,15 @@ namespace UnityEngine
             }
             if (t == typeof(string))
             {
-                return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
+                return e.GetString();
             }
             if (t == typeof(bool))
             {
-                return e.ValueKind == JsonValueKind.True || (e.ValueKind == JsonValueKind.Number && e.GetDouble() != 0);
+                return e.GetBoolean();
             }
             if (t == typeof(int) || t.IsEnum)
             {
-                int n = e.ValueKind == JsonValueKind.String ? int.Parse(e.GetString()) : e.GetInt32();
-                return t.IsEnum ? Enum.ToObject(t, n) : n;
-            }
-            if (t == typeof(float))
-            {
-                return e.GetSingle();
+                return t.IsEnum ? Enum.ToObject(t, e.GetInt32()) : e.GetInt32();
             }
             if (t.IsArray)
             {
@@ -241,15 +235,6 @@ namespace UnityEngine
                     array.SetValue(Read(t.GetElementType(), item), i++);
                 }
                 return array;
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                IList list = (IList)Activator.CreateInstance(t);
-                foreach (JsonElement item in e.EnumerateArray())
-                {
-                    list.Add(Read(t.GetGenericArguments()[0], item));
-                }
-                return list;
             }
             object o = t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public))
