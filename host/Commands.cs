@@ -1,5 +1,5 @@
 // Plays Unity's part for the game's scripts: runs the frames in real time and carries out a player's
-// input lines (screen, type, press, tap, hold, key, wait, load, quit).
+// input lines (screen, type, press, tap, hold, key, pause, wait, load, quit).
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -82,6 +82,11 @@ public static class Commands
                 }
                 Engine.PressKey(key);
                 Frame();
+                return "";
+            case "pause":
+                Engine.Pause(true);
+                Frame();
+                Engine.Pause(false);
                 return "";
             case "wait":
                 Wait(words.Length > 1 ? Number(words[1]) : 1);
@@ -178,7 +183,7 @@ public static class Commands
         return "";
     }
 
-    /// <summary>Taps (or holds for some seconds) the figure or the role card that shows text.</summary>
+    /// <summary>Taps (or holds for some seconds) the figure or the role card that shows text; a hold returns the screen before the release.</summary>
     static string Tap(string text, float seconds)
     {
         Ethan figure = UnityEngine.Object.FindObjectsOfType<Ethan>().FirstOrDefault(e => e.Name == text);
@@ -200,7 +205,8 @@ public static class Commands
         }
         ((IPointerDownHandler)card).OnPointerDown(new PointerEventData());
         Wait(seconds);
+        string shown = seconds > 0 ? Screen() : "";
         ((IPointerUpHandler)card).OnPointerUp(new PointerEventData());
-        return "";
+        return shown;
     }
 }

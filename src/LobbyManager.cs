@@ -229,6 +229,7 @@ public class LobbyManager : MonoBehaviour
             readyPanel.SetActive(false);
         }
 
+        UpdateLobby();
         GetPlayers();
         GetLobbyRoles();
 

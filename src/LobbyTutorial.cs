@@ -202,6 +202,7 @@ public class LobbyTutorial : MonoBehaviour
             DisconnectFromServer();
         }
         stuff.player.alive = true;
+        stuff.lobby = new Lobby();
         StartTut();
         if (stuff.player.host)
         {

@@ -175,8 +175,6 @@ public class TutorialGameManager : MonoBehaviour
             ethan.IdOfTarget = pl.playerTarget1;
             ethan.IdOfSecondTarget = pl.playerTarget2;
         }
-
-        CheckIfLastKillRoleFromMafiaOrEndGame();
     }
 
     #endregion

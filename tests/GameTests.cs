@@ -130,5 +130,12 @@ public class GameTests : Play
         Assert.False(Figure(p[0]).isAlive);
         Assert.True(Shows("MafiaWonPanel: Mafia won", 5));
         Assert.True(Until(() => Engine.CurrentScene == 1, 5));
+
+        Do("press StartManager.CreateGame", "type LobbyNameField again" + p[0].id, "press StartManager.CreateGameIndeed");
+        Page("JoinLobby.php?lobbyName=\"again" + p[0].id + "\"&id=\"" + p[1].id + "\"");
+        Assert.True(Shows("Name: " + p[1].name, 5));
+        Do("press LobbyManager.AddRole 6", "press LobbyManager.AddRole 2", "wait 0.1", "press LobbyManager.StartGame");
+        Assert.True(Shows("StartingTimer: Starting in", 5));
+        Assert.True(Until(() => Engine.CurrentScene == 3, 12));
     }
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -20,11 +19,7 @@ public class LobbyTests : Play
         Assert.Equal(2, Page("GetLobbyRoles.php?lobbyId=" + players[0].lobbyId).Split("roleType").Length - 1);
         Assert.Contains("StartGameButton: Start\n", Screen);
 
-        RolePrefab card = Object.FindObjectsOfType<RolePrefab>().First(c => c.roleType == RoleType.Doctor);
-        card.OnPointerDown(null);
-        Wait(0.4);
-        Assert.Contains("DetailsName: Doctor", Screen);
-        card.OnPointerUp(null);
+        Assert.Contains("DetailsName: Doctor", Do("hold Doctor 0.4"));
         Wait(0.1);
         Assert.DoesNotContain("RoleDetails", Screen);
     }
@@ -74,7 +69,7 @@ public class LobbyTests : Play
     public void Leaving_the_lobby_when_the_app_is_paused_or_quit()
     {
         GameServer.Player[] players = Lobby(1);
-        Engine.Pause(true);
+        Do("pause");
         Assert.Equal(0, players[0].lobbyId);
         Assert.True(players[1].host);
         Page("JoinLobby.php?lobbyName=\"room" + players[0].id + "\"&id=\"" + players[0].id + "\"");

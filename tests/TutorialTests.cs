@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -35,7 +36,33 @@ public class TutorialTests : Play
         Assert.True(Until(() => Engine.CurrentScene == 6, 10));
         Assert.True(Shows("NameLabel: Duck Thor", 2));
         Assert.Contains("RoleName: Escort", Screen);
-        Assert.True(Shows("TownWonPanel: Town won", 5));
+        Do(Pages(5));
+        Assert.True(Shows("Text: Night in: ", 2));
+        Assert.True(Shows("TutorialPage6", 10));
+        Assert.True(Shows("NightCounter: Night 1", 5));
+        Do(Pages(2));
+        // The night's own lobby refresh comes 12 s (game time) in; a reader's pause lets it pass first.
+        Do("tap Bob", "wait 0.1", "press TutorialGameManager.SelectForAction", "wait 2");
+        Do(Pages(6));
+        Assert.True(Shows("TutorialPage15", 10));
+        Assert.True(Shows("Greg2 was jailed last night and didn't do his action.", 5));
+        Do(Pages(9));
+        Assert.True(Shows("VotesCount: 2", 1));
+        Do(Pages(6));
+        Assert.True(Shows("VotesCount: 3", 1));
+        Assert.Contains("GuiltyButton: Guilty", Screen);
+        Do(Pages(1));
+        Assert.True(Shows("TombStone", 1));
+        // The last pages run on the game clock and the day's end on the wall clock: both at one speed.
+        Time.timeScale = 1;
+        Do(Pages(2));
+        Assert.True(Shows("It is too late to continue with voting today", 6));
         Assert.True(Until(() => Engine.CurrentScene == 1, 10));
+        Assert.DoesNotContain("won", Screen);
+    }
+
+    static string[] Pages(int count)
+    {
+        return Enumerable.Repeat("press TutorialGameManager.NextPage", count).ToArray();
     }
 }
