@@ -215,8 +215,9 @@ public class Ethan : MonoBehaviour {
                 return;
             }
         }
-        // If the local figure is dead, any existing highlight is cleared rather than toggled.
-        if (!myEthan.isAlive)
+        // If the local figure is dead, but for that Jester, any existing highlight is cleared
+        // rather than toggled.
+        if (!myEthan.isAlive && (myEthan.myRole != RoleType.Jester || !myEthan.diedLastDay))
         {
             DeleteOtherSelections();
             return;

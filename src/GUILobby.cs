@@ -20,6 +20,14 @@ public class GUILobby : NetworkLobbyManager
     }
     void Update()
     {
+        // A player who cancels ready stops the countdown.
+        foreach (NetworkLobbyPlayer player in FindObjectsOfType<NetworkLobbyPlayer>())
+        {
+            if (!player.readyToBegin)
+            {
+                countTimer = 0;
+            }
+        }
         if (countTimer != 0)
         {
             if (Time.time > countTimer)

@@ -111,6 +111,7 @@ public class GameManager : MonoBehaviour
 
     bool convertedToVotingFace;
     bool convertedToNight;
+    bool sentExecutionMessage;
 
     int guiltyVotes;
     int innoVotes;
@@ -193,7 +194,7 @@ public class GameManager : MonoBehaviour
         FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 0.2f * playersCount;
 
 
-        var degrees = 360 / playersCount;
+        var degrees = 360f / playersCount;
         var dir = GameObject.Find("Direction");
 
 
@@ -506,12 +507,13 @@ public class GameManager : MonoBehaviour
 
             if (System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds > -100)
             {
-                if (System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds < 0.5)
+                if (System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds < 0.5 && !sentExecutionMessage)
                 {
                     string message;
                     if (GetMyEthan().Accused) message = "U ded fag";
                     else message = "May god have mercy of his soul";
                     FindObjectOfType<WriteMessage>().Send(message, 4);
+                    sentExecutionMessage = true;
 
                 }
 
@@ -526,7 +528,7 @@ public class GameManager : MonoBehaviour
                     innoVotes = 0;
                     foreach (var eth in ethans)
                     {
-                        if (!eth.Accused)
+                        if (!eth.Accused && eth.isAlive)
                         {
                             if (eth.idOfVoted == 1) innoVotes++;
                             if (eth.idOfVoted == 0) guiltyVotes++;
@@ -578,6 +580,7 @@ public class GameManager : MonoBehaviour
                     convertedToVotingFace = false;
                     votingPannel.SetActive(true);
                     didTheFirstThingAtTrial = true;
+                    sentExecutionMessage = false;
                     dayTimerPanel.gameObject.SetActive(false);
                     var message = string.Empty;
                     var accusedName = string.Empty;
@@ -924,7 +927,7 @@ public class GameManager : MonoBehaviour
                 if (role == RoleType.Escort || role == RoleType.Jailor) jail = true;
             }
 
-            if (Role.IsMafiaRole(role))
+            if (Role.IsMafiaRole(role) && x.isAlive)
             {
                 if (x.myRole == RoleType.Mafioso) godfather = true;
                 else godfatherCandidate = x;
@@ -1124,7 +1127,7 @@ public class GameManager : MonoBehaviour
                 {
                     foreach (var x in FindObjectsOfType<Ethan>())
                     {
-                        if (!x.isAlive) continue;
+                        if (!x.isAlive && !x.diedFromVet) continue;
                         if (x.diedFromVet) count1++;
                     }
                     if (count1 == 0) vetKillsChat.Write("You didn't kill anyone while on alert.", 4);
@@ -1193,7 +1196,7 @@ public class GameManager : MonoBehaviour
         }
 
 
-        if (mySelft.IdOfTarget > 5) chat.Write(target, 3);
+        if (mySelft.IdOfTarget > 0) chat.Write(target, 3);
     }
 
     void ConvertToConversionToNight()
@@ -1417,7 +1420,7 @@ public class GameManager : MonoBehaviour
     {
         foreach (var x in FindObjectsOfType<Ethan>())
         {
-            if (x.diedFromVet)
+            if (x.diedFromVet && x.isAlive)
             {
                 x.isAlive = false;
                 Ethan.EthansAlive--;
@@ -1803,6 +1806,7 @@ public class GameManager : MonoBehaviour
             ethan.diedFromVet = false;
 
         }
+        mafiaProducer = null;
     }
 
     void DoEndGameStuff()
@@ -1936,7 +1940,7 @@ public class GameManager : MonoBehaviour
             if (eth.selected)
             {
                 var data = Internet.GetDataFrom("Target2.php?id=" + stuff.player.id + "&target=" + eth.playerId);
-                stuff.player.playerTarget1 = eth.playerId;
+                stuff.player.playerTarget2 = eth.playerId;
                 eth.selected = false;
                 GodfatherPanel.SetActive(false);
                 WitchPanel.SetActive(false);

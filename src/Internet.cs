@@ -62,6 +62,7 @@ public static class Internet {
 			}
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 			WebResponse response = request.GetResponse();
+			response.Close();
 
 		}
 		catch(Exception e){
@@ -71,7 +72,7 @@ public static class Internet {
 	public static bool MyRemoteCertificateValidationCallback(System.Object sender,
 		X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
 	{
-		bool isOk = true;
+		bool isOk = (sslPolicyErrors & ~SslPolicyErrors.RemoteCertificateChainErrors) == SslPolicyErrors.None;
 		if (sslPolicyErrors != SslPolicyErrors.None) {
 
 			for (int i=0; i<chain.ChainStatus.Length; i++) {
@@ -83,7 +84,7 @@ public static class Internet {
 				chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
 				chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
 				chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan (0, 1, 0);
-				chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+				chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
 
 				bool chainIsValid = chain.Build ((X509Certificate2)certificate);
 

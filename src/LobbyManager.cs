@@ -117,10 +117,7 @@ public class LobbyManager : MonoBehaviour
                 }
                 else
                 {
-                    if (rolesList.values[i].id == rolePosition)
-                    {
-                        rolesList.values[i] = null;
-                    }
+                    rolesList.values[i] = null;
                 }
             }
 
@@ -185,6 +182,7 @@ public class LobbyManager : MonoBehaviour
         {
             string response = Internet.GetDataFrom("AddLobbyRole.php?lobbyId=" + "\"" + stuff.player.lobbyId + "\"" + "&role=" + roletype);
             int i = int.Parse(response);
+            if (Role.Roles >= rolesList.values.Length) Array.Resize(ref rolesList.values, Role.Roles + 1);
             rolesList.values[Role.Roles] = new Role(roletype, i);
 
             Role.Roles += 1;
@@ -196,13 +194,14 @@ public class LobbyManager : MonoBehaviour
     {
         LoadedRoles = false;
 
-        rolesList = FindObjectOfType<PrivateStuff>().rolesList;
+        rolesList = FindObjectOfType<PrivateStuff>()?.rolesList;
 
         PlaceForList = GameObject.Find("PlaceForList");
         stuff = FindObjectOfType<PrivateStuff>();
         if (stuff == null)
         {
             DisconnectFromServer();
+            return;
         }
         if (!stuff.player.host)
         {
@@ -373,7 +372,7 @@ public class LobbyManager : MonoBehaviour
             Destroy(obj);
 
         }
-
+        RolesGameObject.Clear();
 
 
         for (int i = 0; i < (stuff.player.host ? Role.Roles : rolesList.values.Length); ++i)
@@ -492,7 +491,7 @@ public class LobbyManager : MonoBehaviour
             SceneManager.LoadScene(1);
             Player player = FindObjectOfType<PrivateStuff>().player;
             Internet.GetDataFrom("LeaveLobby.php?id=" + "\"" + player.id + "\"" + "&lobbyId=" + "\"" + player.lobbyId + "\"" + "&host=" + (stuff.player.host.ToString()));
-
+            return;
         }
         if (FindObjectOfType<PrivateStuff>())
         {
@@ -534,17 +533,16 @@ public class LobbyManager : MonoBehaviour
             DisconnectFromServer();
         }
 
+        if (stuff == null)
+        {
+            stuff = FindObjectOfType<PrivateStuff>();
+        }
         if (lastIsHost != stuff.player.host)
         {
             Role.Roles = rolesList.values.Length;
         }
         lastIsHost = stuff.player.host;
 
-
-        if (stuff == null)
-        {
-            stuff = FindObjectOfType<PrivateStuff>();
-        }
         if (startedGame)
         {
             canChangeAddRole = false;

@@ -93,13 +93,13 @@ public class LobbyTutorial : MonoBehaviour
             }
             if (removeId != -1)
             {
-                // The last slot has no successor to copy from, so it is cleared only when it still
-                // holds the removed id.
+                // The last slot has no successor to copy from: it is cleared, so no copy of the
+                // shifted role stays behind.
                 if (i + 1 < Role.Roles)
                 {
                     rolesList.values[i] = rolesList.values[i + 1];
                 }
-                else if (rolesList.values[i].id == removeId)
+                else
                 {
                     rolesList.values[i] = null;
                 }
@@ -190,16 +190,15 @@ public class LobbyTutorial : MonoBehaviour
     public void Start()
     {
         LoadedRoles = false;
-        // rolesList is read before the null check on stuff below, so a missing PrivateStuff throws
-        // here first.
-        rolesList = FindObjectOfType<PrivateStuff>().rolesList;
+        rolesList = FindObjectOfType<PrivateStuff>()?.rolesList;
         PlaceForList = GameObject.Find("PlaceForList");
         stuff = FindObjectOfType<PrivateStuff>();
-        // DisconnectFromServer loads another scene, but this method keeps running, so the
-        // following lines still need stuff.
+        // Without PrivateStuff there is no lobby to stay in: DisconnectFromServer loads the start
+        // scene and Start stops here.
         if (stuff == null)
         {
             DisconnectFromServer();
+            return;
         }
         stuff.player.alive = true;
         stuff.lobby = new Lobby();
@@ -309,6 +308,7 @@ public class LobbyTutorial : MonoBehaviour
         {
             Destroy(rolePan);
         }
+        RolesGameObject.Clear();
 
         // The host iterates only the filled prefix; others walk the whole array, which assumes no
         // null slots there.
@@ -424,11 +424,11 @@ public class LobbyTutorial : MonoBehaviour
     /// </summary>
     public void DisconnectFromServer()
     {
-        Player player = FindObjectOfType<PrivateStuff>().player;
+        Player player = FindObjectOfType<PrivateStuff>()?.player;
 
-        // Uses stuff.player.host, so this call fails if it is reached because stuff was null in
-        // Start.
-        Internet.GetDataFrom("LeaveLobby.php?id=\"" + player.id + "\"&lobbyId=\"" + player.lobbyId + "\"&host=" + stuff.player.host);
+        // Without PrivateStuff (stuff was null in Start) there is no lobby to leave.
+        if (player != null)
+            Internet.GetDataFrom("LeaveLobby.php?id=\"" + player.id + "\"&lobbyId=\"" + player.lobbyId + "\"&host=" + stuff.player.host);
 
         SceneManager.LoadScene(1);
     }

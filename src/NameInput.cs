@@ -15,13 +15,13 @@ public class NameInput : MonoBehaviour
 		foreach(char c in text.text){
 			switch(c){
 				case '@':
-					text.text = text.text.Substring(0,text.text.Length-1);
+					text.text = text.text.Remove(index--,1);
 					break;
 				case '#':
-					text.text = text.text.Substring(0,text.text.Length-1);
+					text.text = text.text.Remove(index--,1);
 					break;
 				case '$':
-					text.text = text.text.Substring(0,text.text.Length-1);
+					text.text = text.text.Remove(index--,1);
 					break;
 			}
 			index ++;

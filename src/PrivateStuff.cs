@@ -41,11 +41,13 @@ public class PrivateStuff : MonoBehaviour
 
     }
     /// <summary>
-    /// Runs on pause as well as quit, since a paused mobile app may never get a quit callback.
+    /// Runs on pause as well as quit, since a paused mobile app may never get a quit callback;
+    /// not on resume.
     /// </summary>
     private void OnApplicationPause(bool pause)
     {
-        Internet.GetDataFrom("LeaveLobby.php?id=\"" + player.id + "\"&lobbyId=\"" + player.lobbyId + "\"&host=" + player.host);
+        if (pause)
+            Internet.GetDataFrom("LeaveLobby.php?id=\"" + player.id + "\"&lobbyId=\"" + player.lobbyId + "\"&host=" + player.host);
     }
     private void OnApplicationQuit()
     {

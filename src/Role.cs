@@ -436,7 +436,7 @@ public class Role  {
             
 
             case RoleType.Jailor:
-                return "Jailor is a powerfull town role. He blocks someone each night, and everybody else will know who was blocked.  Jailing a serial killer will make the serial killer attack the jailor. Wins by killing anyone who would oppose mafia.";
+                return "Jailor is a powerfull town role. He blocks someone each night, and everybody else will know who was blocked.  Jailing a serial killer will make the serial killer attack the jailor. Wins by lynching all the bad guys.";
             
 
             case RoleType.Jester:

@@ -4,7 +4,7 @@ using UnityEngine.Networking;
 
 /// <summary>
 /// Host side shuffles the host's chosen role cards into PlayerRoles and keeps resending them;
-/// clients receive the list and map each index back through the host's role cards.
+/// clients receive the list, which holds the dealt role types.
 /// </summary>
 public class RoleDistributor : NetworkBehaviour
 {
@@ -57,7 +57,7 @@ public class RoleDistributor : NetworkBehaviour
             // sides rely on seeing players in the same order.
             foreach (PlayerInstance player in players)
             {
-                player.myRoleInt = (int)host.Roles[PlayerRoles[i]].roleType;
+                player.myRoleInt = PlayerRoles[i];
                 i++;
             }
         }
@@ -89,11 +89,11 @@ public class RoleDistributor : NetworkBehaviour
                     foreach (Role role in player.Roles)
                     {
                         // Only cards with a type other than None count towards realRoles, the
-                        // range AssignRoles draws from.
+                        // range AssignRoles draws from, so they are packed at its front.
                         if (role.roleType != RoleType.None)
                         {
                             realRoles++;
-                            RolesToGive[i] = role;
+                            RolesToGive[realRoles - 1] = role;
                         }
                         i++;
                     }

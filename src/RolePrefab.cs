@@ -38,9 +38,9 @@ public class RolePrefab : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        // Details open after 0.2 s of holding, so any release past 0.3 s counts as a hold and
+        // Details open after 0.2 s of holding, so any release past 0.2 s counts as a hold and
         // closes them instead of selecting.
-        if(timerDown > 0.3f)
+        if(timerDown > 0.2f)
         {
             if(FindObjectOfType<LobbyManager>())
             {
@@ -74,8 +74,7 @@ public class RolePrefab : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         {
             timerDown += Time.deltaTime;
         }
-        // The 0.2 s threshold sits below the 0.3 s release threshold, so a hold always shows
-        // details before its release closes them.
+        // The same 0.2 s as the release threshold, so a release closes the details a hold showed.
         if (timerDown > 0.2f)
         {
             ShowRoleDetails();

@@ -31,9 +31,9 @@ public class RolePrefabInGame : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        // Same timing as the lobby card: details open at 0.2 s, and releases past 0.3 s close
+        // Same timing as the lobby card: details open at 0.2 s, and releases past 0.2 s close
         // them.
-        if (timerDown > 0.3f)
+        if (timerDown > 0.2f)
         {
             if (FindObjectOfType<GameManager>())
             {

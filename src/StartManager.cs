@@ -129,7 +129,6 @@ public class StartManager : NetworkBehaviour
     {
         string name = CreateGameName.text;
         string id = FindObjectOfType<PrivateStuff>().player.id.ToString();
-        string response = Internet.GetDataFrom("CreateLobby.php?name=" + "\"" + name + "\"" + "&id=" + "\"" + id + "\"");
 
         if (name.Length > 0 && name[0] == '#')
         {
@@ -150,6 +149,7 @@ public class StartManager : NetworkBehaviour
             }
             else
             {
+                string response = Internet.GetDataFrom("CreateLobby.php?name=" + "\"" + name + "\"" + "&id=" + "\"" + id + "\"");
                 if (response != "Error")
                 {
                     FindObjectOfType<PrivateStuff>().player = JsonUtility.FromJson<Player>(response);
@@ -205,7 +205,7 @@ public class StartManager : NetworkBehaviour
         else
         {
 
-            string response = Internet.GetDataFrom("Login.php?name=\"" + user + "\"&pass=\"" + pass + "\"");
+            string response = Internet.GetDataFrom("Login.php?name=\"" + user + "\"&pass=\"" + Uri.EscapeDataString(pass) + "\"");
 
             debugText.text += response;
 
@@ -257,7 +257,7 @@ public class StartManager : NetworkBehaviour
             return;
         }
 
-        string response = Internet.GetDataFrom("Register.php?name=\"" + user + "\"&pass=\"" + pass + "\"");
+        string response = Internet.GetDataFrom("Register.php?name=\"" + user + "\"&pass=\"" + Uri.EscapeDataString(pass) + "\"");
 
         debugText.text += response;
 
@@ -287,7 +287,7 @@ public class StartManager : NetworkBehaviour
     {
         string user = this.user.text;
         string pass = this.pass.text;
-        string response = Internet.GetDataFrom("Login.php?name=\"" + user + "\"&pass=\"" + pass + "\"");
+        string response = Internet.GetDataFrom("Login.php?name=\"" + user + "\"&pass=\"" + Uri.EscapeDataString(pass) + "\"");
 
         if (pass.Length < 4)
         {
@@ -379,7 +379,7 @@ public class StartManager : NetworkBehaviour
         yield return new WaitForSeconds(0.5f);
         string user = PlayerPrefs.GetString("User");
         string pass = PlayerPrefs.GetString("Pass");
-        string response = Internet.GetDataFrom("Login.php?name=\"" + user + "\"&pass=\"" + pass + "\"");
+        string response = Internet.GetDataFrom("Login.php?name=\"" + user + "\"&pass=\"" + Uri.EscapeDataString(pass) + "\"");
 
         if (response != "Error")
         {

@@ -19,9 +19,9 @@ public class Timer : MonoBehaviour
         if (!Paused)
         {
             time -= Time.deltaTime;
-            // For seconds under 10 this writes "0" and the next line adds the digit, e.g. 65 s
-            // gives "01:05".
-            string toPut = "0" + (time < 60 ? 0 : ((int)(time / 60))).ToString() + ":" + ((time % 60) < 10 ? 0 : ((int)time % 60));
+            // Minutes under 10 get a leading "0"; for seconds under 10 this writes "0" and the next
+            // line adds the digit, e.g. 65 s gives "01:05".
+            string toPut = (time < 600 ? "0" : "") + (time < 60 ? 0 : ((int)(time / 60))).ToString() + ":" + ((time % 60) < 10 ? 0 : ((int)time % 60));
             if((time % 60) < 10)
             {
                 toPut += (int)time % 10;

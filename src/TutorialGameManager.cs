@@ -131,7 +131,7 @@ public class TutorialGameManager : MonoBehaviour
         FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 0.4f * (float)lenghtOfPlayers;
         //we have the number of players
 
-        float degreeSpacing = 360 / lenghtOfPlayers;
+        float degreeSpacing = 360f / lenghtOfPlayers;
         GameObject towerDirection = GameObject.Find("Direction");
         float currentRotation = 180;
         if (lenghtOfPlayers > 8) radius /= 4.3f;
@@ -337,7 +337,8 @@ public class TutorialGameManager : MonoBehaviour
             // Pushing a date further back than that turns its whole region off.
             if (System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds > -100)
             {
-                if (System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds < 0.5f)
+                // sentExecutionMessage makes the execution run once a trial.
+                if (System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds < 0.5f && !sentExecutionMessage)
                 {
                     string str;
                     if (GetMyEthan().Accused)
@@ -356,6 +357,7 @@ public class TutorialGameManager : MonoBehaviour
                     }
                     else
                         Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(4).ToString("yyyy-MM-dd HH:mm:ss") + "'");
+                    sentExecutionMessage = true;
                 }
 
                 // This branch is tested before the voting branch, so once under 10.5 seconds the
@@ -430,6 +432,7 @@ public class TutorialGameManager : MonoBehaviour
                     convertedToVotingFace = false;
                     votingPannel.SetActive(true);
                     didTheFirstThingAtTrial = true;
+                    sentExecutionMessage = false;
                     dayTimerPanel.gameObject.SetActive(false);
 
                     string acctMsg;
@@ -498,6 +501,7 @@ public class TutorialGameManager : MonoBehaviour
                 }
                 else if (!convertedToNight)
                 {
+                    timeUntilEndDay = (float)System.DateTime.Parse(stuff.lobby.endDayDate).Subtract(System.DateTime.Now).TotalSeconds;
                     dayTimerPanel.gameObject.SetActive(true);
                     dayTimerPanel.transform.GetChild(0).GetComponent<Text>().text = "Night in: " + ((int)System.DateTime.Parse(stuff.lobby.endDayDate).Subtract(System.DateTime.Now).TotalSeconds);
                 }
@@ -613,7 +617,7 @@ public class TutorialGameManager : MonoBehaviour
 #pragma warning restore CS0162 // Unreachable code detected
     }
 
-    bool convertedToVotingFace, convertedToNight;
+    bool convertedToVotingFace, convertedToNight, sentExecutionMessage;
     private void ConvertToBeforeShowResults()
     {
         votingPannel.SetActive(false);
@@ -752,7 +756,7 @@ public class TutorialGameManager : MonoBehaviour
                 if (Role.IsMafiaRole(role)) mafia = true;
             }
 
-            if (Role.IsMafiaRole(role))
+            if (Role.IsMafiaRole(role) && itr.isAlive)
             {
                 if (itr.myRole == RoleType.Mafioso) hasMafioso = true;
                 else foundMafioso = itr;
@@ -778,8 +782,8 @@ public class TutorialGameManager : MonoBehaviour
         #endregion
 
 
-        // If no Mafioso remains but another mafia member does, the last one found becomes Mafioso
-        // so the mafia keeps a killer.
+        // If no living Mafioso remains but another living mafia member does, the last one found
+        // becomes Mafioso so the mafia keeps a killer.
         if (!hasMafioso && foundMafioso != null) foundMafioso.myRole = RoleType.Mafioso;
         // A side wins only when no opposing killing side is left alive. The EndGame check stops a
         // second win from being declared.
@@ -1557,8 +1561,8 @@ public class TutorialGameManager : MonoBehaviour
 
         if (canUseActions)
         {
-            // A Godfather only gets the action panel if its Ethan was executed the previous day.
-            if (stuff.player.role == (int)RoleType.Godfather)
+            // A Jester only gets the action panel if its Ethan was executed the previous day.
+            if (stuff.player.role == (int)RoleType.Jester)
             {
                 if (GetEthanWithId(stuff.player.id).diedLastDay)
                     UpdateGameObjectButNotForSelft(GodfatherPanel, selected, id);
@@ -1664,10 +1668,9 @@ public class TutorialGameManager : MonoBehaviour
         {
             if (itr.selected)
             {
-                // The second target is sent to the server but also stored locally as
-                // playerTarget1.
+                // The second target is sent to the server and stored locally as playerTarget2.
                 Internet.GetDataFrom("Target2.php?id=" + FindObjectOfType<PrivateStuff>().player.id + "&target=" + itr.playerId);
-                FindObjectOfType<PrivateStuff>().player.playerTarget1 = itr.playerId;
+                FindObjectOfType<PrivateStuff>().player.playerTarget2 = itr.playerId;
                 itr.selected = false;
                 GodfatherPanel.SetActive(false);
                 WitchPanel.SetActive(false);

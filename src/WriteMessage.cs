@@ -12,6 +12,7 @@ public class WriteMessage : MonoBehaviour
     Text whereToWrite;
     Image myImage;
     public Color32 startColor;
+    Color32 sentColor;
 
 
     public void Send(string message, float time)
@@ -26,7 +27,7 @@ public class WriteMessage : MonoBehaviour
 
     public void Send(string message, float time, Color32 color)
     {
-        myImage.color = color;
+        myImage.color = sentColor = color;
         appearTime = time;
         // currentTime restarts at fadeTime so the fade runs from full colour down to transparent.
         currentTime = fadeTime;
@@ -55,8 +56,8 @@ public class WriteMessage : MonoBehaviour
         {
             currentTime -= Time.deltaTime;
             // The fade ratio goes from 1 to 0, e.g. halfway through fadeTime the alpha is half of
-            // startColor's.
-            myImage.color = Color32.Lerp(new Color32(startColor.r, startColor.g, startColor.b, 0), startColor, currentTime / fadeTime);
+            // the sent colour's.
+            myImage.color = Color32.Lerp(new Color32(sentColor.r, sentColor.g, sentColor.b, 0), sentColor, currentTime / fadeTime);
         }
     }
 }

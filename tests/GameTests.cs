@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The game: the day, the trial, the night and the end, as one phone works them out.</summary>
@@ -27,8 +28,10 @@ public class GameTests : Play
     [Fact]
     public void A_tied_trial_acquits_and_the_day_goes_on_a_guilty_one_executes_and_the_jester_takes_revenge()
     {
-        GameServer.Player[] p = Game(RoleType.Sheriff, RoleType.Mafioso, RoleType.Jester, RoleType.Doctor, RoleType.Escort);
+        GameServer.Player[] p = Game(RoleType.Sheriff, RoleType.Mafioso, RoleType.Jester, RoleType.Doctor, RoleType.Escort, RoleType.Civillian);
         GameServer.Player me = p[0], mafioso = p[1], jester = p[2], doctor = p[3], escort = p[4];
+        // The civilian leaves the game: no ballot of his counts in the trials.
+        Page("LeaveLobby.php?id=" + p[5].id + "&lobbyId=" + me.lobbyId + "&host=False");
         ToNight(me);
         ToDay(me);
         Phase("SetEndDayDate.php", me, 120);
@@ -55,7 +58,7 @@ public class GameTests : Play
         }
         Assert.True(Shows("The accused will die.", 25));
         Assert.True(Until(() => !Figure(jester).isAlive, 5));
-        Assert.True(Shows("TombStone", 2));
+        Assert.True(Until(() => Screen.Split("TombStone").Length - 1 == 2, 2));
         Assert.True(Until(() => Find<GameManager>().isNight, 15));
         Act(jester, mafioso);
         ToDay(me);
@@ -111,6 +114,72 @@ public class GameTests : Play
         Assert.Equal(2, Figure(veteran).alertsLeft);
         Assert.True(Shows(godfather.name + " appears to be a member of <color=#f60002>mafia</color>", 5));
         Assert.Contains(mafioso.name + " was jailed last night and didn't do his action.", Screen);
+
+        // Nobody acts on the second night (each phone clears its targets at nightfall): last night's
+        // mafia victim is not killed again.
+        foreach (GameServer.Player bot in p.Skip(1))
+        {
+            Page("RefreshTargets.php?id=" + bot.id);
+        }
+        ToNight(me);
+        ToDay(me);
+        Assert.Equal(8, Ethan.EthansAlive);
+    }
+
+    [Fact]
+    public void A_jester_lynched_by_day_picks_a_victim_that_night()
+    {
+        GameServer.Player[] p = Game(RoleType.Jester, RoleType.Mafioso, RoleType.Doctor, RoleType.Escort);
+        GameServer.Player me = p[0], mafioso = p[1];
+        ToNight(me);
+        ToDay(me);
+        Phase("SetEndDayDate.php", me, 120);
+        foreach (GameServer.Player bot in p.Skip(1))
+        {
+            Vote(bot, me.id);
+        }
+        Assert.True(Until(() => Stuff.lobby.endDefenceDate != "" && Stuff.lobby.endDayDate == "", 10));
+        Phase("SetEndDefenceDate.php", me, 22);
+        Assert.True(Until(() => Figure(me).Accused, 15));
+        foreach (GameServer.Player bot in p.Skip(1))
+        {
+            Vote(bot, 0);
+        }
+        Assert.True(Shows("You are guilty.", 25));
+        Assert.True(Until(() => Find<GameManager>().canUseActions, 25));
+        Do("tap " + mafioso.name, "press GameManager.SelectForAction");
+        Assert.Equal(mafioso.id, me.playerTarget1);
+    }
+
+    [Fact]
+    public void The_veteran_on_alert_kills_his_visitors_and_a_living_mafia_member_takes_the_dead_mafiosos_place()
+    {
+        GameServer.Player[] p = Game(RoleType.Veteran, RoleType.Mafioso, RoleType.Barman, RoleType.Escort, RoleType.SerialKiller, RoleType.Civillian);
+        GameServer.Player me = p[0], mafioso = p[1], barman = p[2], escort = p[3], killer = p[4];
+        ToNight(me);
+        Act(escort, me);
+        Act(mafioso, me);
+        Act(killer, escort);
+        ToDay(me);
+        Assert.False(Figure(mafioso).isAlive || Figure(escort).isAlive);
+        Assert.Equal(4, Ethan.EthansAlive);
+        Assert.Equal(RoleType.Mafioso, Figure(barman).myRole);
+        Assert.True(Shows("You killed 2 people while on alert.", 5));
+    }
+
+    [Fact]
+    public void A_message_fades_in_the_colour_it_was_sent_in()
+    {
+        GameObject panel = new GameObject("WriteMessage");
+        panel.AddComponent<Image>();
+        new GameObject("Text").AddComponent<Text>().transform.SetParent(panel.transform);
+        WriteMessage message = panel.AddComponent<WriteMessage>();
+        message.fadeTime = 1;
+        Wait(0.1);
+        message.Send("Guilty", 0.1f, new Color32(255, 0, 0, 255));
+        Wait(0.5);
+        Color32 shown = panel.GetComponent<Image>().color;
+        Assert.Equal((255, 0, 0), (shown.r, shown.g, shown.b));
     }
 
     [Fact]

@@ -63,6 +63,17 @@ public class LobbyTests : Play
         Assert.Equal(1, Engine.CurrentScene);
         Assert.Equal(0, again[0].lobbyId);
         Assert.True(again[1].host);
+
+        // Back in as a guest who sees two cards; the host leaves, and the guest hosts and adds a third.
+        Page("AddLobbyRole.php?lobbyId=" + again[1].lobbyId + "&role=6");
+        Page("AddLobbyRole.php?lobbyId=" + again[1].lobbyId + "&role=2");
+        Do("press StartManager.OpenJoinGamePanel", "type JoinNameField room" + again[0].id, "press StartManager.JoinGame");
+        Assert.True(Until(() => Engine.CurrentScene == 2 && Stuff.rolesList.values.Length == 2, 10));
+        Page("LeaveLobby.php?id=" + again[1].id + "&lobbyId=" + again[1].lobbyId + "&host=True");
+        Assert.True(Until(() => Stuff.player.host, 10));
+        Wait(0.1);
+        Assert.Equal("", Do("press LobbyManager.AddRole 5"));
+        Assert.True(Shows("Sheriff", 2));
     }
 
     [Fact]

@@ -1,4 +1,8 @@
+using System;
 using System.Linq;
+using System.Net.Security;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +54,25 @@ public class StartTests : Play
         Do("press StartManager.ChangeUser");
         Assert.Contains("LoginPanel", Screen);
         Assert.Equal("", PlayerPrefs.GetString("User"));
+
+        // A password's reserved characters travel as they are: "secret#2" is not "secret#1".
+        Do("type UserField " + NewName(), "type PassField secret#1", "press StartManager.Register", "press StartManager.ChangeUser");
+        Do("type PassField secret#2", "press StartManager.Login");
+        Assert.Equal("", PlayerPrefs.GetString("User"));
+        Do("type PassField secret#1", "press StartManager.Login");
+        Assert.NotEqual("", PlayerPrefs.GetString("User"));
+    }
+
+    [Fact]
+    public void An_untrusted_or_mismatched_server_certificate_is_refused()
+    {
+        using RSA key = RSA.Create(2048);
+        X509Certificate2 selfSigned = new CertificateRequest("CN=game-server.example", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        X509Chain chain = new X509Chain();
+        chain.Build(selfSigned);
+        Assert.False(Internet.MyRemoteCertificateValidationCallback(null, selfSigned, chain, SslPolicyErrors.RemoteCertificateChainErrors));
+        Assert.False(Internet.MyRemoteCertificateValidationCallback(null, selfSigned, new X509Chain(), SslPolicyErrors.RemoteCertificateNameMismatch));
     }
 
     [Fact]

@@ -8,6 +8,11 @@ public class TutorialTests : Play
     [Fact]
     public void The_tutorial_runs_from_the_intro_through_the_lobby_and_the_game_back_to_the_start_screen()
     {
+        // Opened without the loader's PrivateStuff, the lobby tutorial goes back to the start screen.
+        Engine.SceneBuilder = Scenes.Build;
+        Do("load 5", "wait 0.1");
+        Assert.Equal(1, Engine.CurrentScene);
+
         LoggedIn();
         Time.timeScale = 4;
         Do("press StartManager.CreateGame", "type LobbyNameField tutorial", "press StartManager.CreateGameIndeed");
@@ -21,13 +26,14 @@ public class TutorialTests : Play
         Do("press LobbyTutorial.NextPage");
         Assert.True(Shows("TutorialPage2", 5));
         Assert.Contains("Name: Greg2", Screen);
-        foreach (RoleType role in new[] { RoleType.RandomTown, RoleType.Sheriff, RoleType.RandomMafia, RoleType.RandomMafia, RoleType.Escort })
+        foreach (RoleType role in new[] { RoleType.RandomTown, RoleType.Sheriff, RoleType.RandomMafia, RoleType.RandomMafia, RoleType.Escort, RoleType.Doctor, RoleType.Jailor })
         {
             Do("press LobbyTutorial.AddRole " + (int)role);
         }
         Wait(0.5);
         Assert.Contains("TutorialPage2", Screen);
-        Do("press LobbyTutorial.AddRole " + (int)RoleType.Jailor);
+        // The card that was not asked for goes; no copy of the card after it stays behind.
+        Do("tap Doctor", "wait 0.1", "press LobbyTutorial.RemoveSelectedRole");
         Assert.True(Shows("TutorialPage3", 2));
         Do("tap Random Mafia", "wait 0.1", "press LobbyTutorial.RemoveSelectedRole", "press LobbyTutorial.AddRole " + (int)RoleType.NeutralEvil);
         Assert.True(Shows("TutorialPage5", 5));

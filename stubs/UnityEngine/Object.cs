@@ -10,9 +10,20 @@ namespace UnityEngine
         public string name = "";
         internal bool destroyed;
 
+        /// <summary>Alive: not destroyed, and not a component made with new, which Unity holds equal to null.</summary>
         public static implicit operator bool(Object o)
         {
-            return o is not null && !o.destroyed;
+            return o is not null && !o.destroyed && !(o is Component c && c.gameObject is null);
+        }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            return ReferenceEquals(a, b) || (!a && !b);
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
         }
 
         public static T FindObjectOfType<T>() where T : Object
