@@ -121,7 +121,7 @@ public class GameManager : MonoBehaviour
 
     public void SetRoleDetails(bool v, RoleType type = RoleType.None)
     {
-        roleDetails.gameObject.SetActive(v);
+        roleDetails.SetActive(v);
         if (v && type != RoleType.None) Role.SetRoleDetails(roleDetails, type);
     }
 
@@ -355,7 +355,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        SkipText.text = (skipped).ToString() + "/" + (Ethan.EthansAlive % 2 == 0 ? Ethan.EthansAlive / 2 + 1 : (Ethan.EthansAlive + 1) / 2).ToString();
+        SkipText.text = skipped.ToString() + "/" + (Ethan.EthansAlive % 2 == 0 ? Ethan.EthansAlive / 2 + 1 : (Ethan.EthansAlive + 1) / 2).ToString();
 
         if (stuff.player.host)
         {
@@ -581,7 +581,7 @@ public class GameManager : MonoBehaviour
                     votingPannel.SetActive(true);
                     didTheFirstThingAtTrial = true;
                     sentExecutionMessage = false;
-                    dayTimerPanel.gameObject.SetActive(false);
+                    dayTimerPanel.SetActive(false);
                     var message = string.Empty;
                     var accusedName = string.Empty;
                     foreach (var ethan in ethans)
@@ -640,7 +640,7 @@ public class GameManager : MonoBehaviour
                 {
                     if (!convertedToNight)
                     {
-                        dayTimerPanel.gameObject.SetActive(false);
+                        dayTimerPanel.SetActive(false);
                         convertedToNight = true;
                         needsToGetData = false;
                         NightTransition();
@@ -651,7 +651,7 @@ public class GameManager : MonoBehaviour
                 {
                     if (!convertedToNight)
                     {
-                        dayTimerPanel.gameObject.SetActive(true);
+                        dayTimerPanel.SetActive(true);
 
 
                         dayTimerPanel.transform.GetChild(0).gameObject.GetComponent<Text>().text = "Night in: " + ((int)System.DateTime.Parse(stuff.lobby.endDayDate).Subtract(System.DateTime.Now).TotalSeconds).ToString();
@@ -671,7 +671,7 @@ public class GameManager : MonoBehaviour
                 {
                     if (!convertedToDay)
                     {
-                        nightTimerPanel.gameObject.SetActive(false);
+                        nightTimerPanel.SetActive(false);
                         convertedToDay = true;
                         needsToGetData = false;
                         DayTransition();
@@ -682,7 +682,7 @@ public class GameManager : MonoBehaviour
                     if (!convertedToDay)
                     {
                         needsToGetData = false;
-                        nightTimerPanel.gameObject.SetActive(true);
+                        nightTimerPanel.SetActive(true);
 
                         nightTimerPanel.transform.GetChild(0).gameObject.GetComponent<Text>().text = "Day in: " + ((int)System.DateTime.Parse(stuff.lobby.endNightDate).Subtract(System.DateTime.Now).TotalSeconds).ToString();
 
@@ -1230,9 +1230,9 @@ public class GameManager : MonoBehaviour
 
         startGamePannel.GetComponent<StartGamePannel>().Awake();
 
-        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)0);
-        startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)0);
-        startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)255);
+        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 0);
+        startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 0);
+        startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 255);
 
         FindObjectOfType<WriteMessage>().Send("It is too late to continue with voting today", 1.5f);
         StartCoroutine(LateRise());
@@ -1265,9 +1265,9 @@ public class GameManager : MonoBehaviour
         startGamePannel.SetActive(true);
         startGamePannel.GetComponent<StartGamePannel>().Awake();
 
-        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)255);
-        startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)255);
-        startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)0);
+        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 255);
+        startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 255);
+        startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 0);
 
         FindObjectOfType<Light>().color = new Color32(105, 107, 124, 255);
 
@@ -1299,7 +1299,7 @@ public class GameManager : MonoBehaviour
         startGamePannel.SetActive(true);
 
 
-        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.white.r, (byte)Color.white.g, (byte)Color.white.b, (byte)0);
+        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.white.r, (byte)Color.white.g, (byte)Color.white.b, 0);
         startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32(255, 255, 255, 0);
         startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32(255, 255, 255, 255);
         startGamePannel.GetComponent<StartGamePannel>().Awake();
@@ -1342,7 +1342,7 @@ public class GameManager : MonoBehaviour
 
         startGamePannel.SetActive(true);
 
-        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.white.r, (byte)Color.white.g, (byte)Color.white.b, (byte)255);
+        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.white.r, (byte)Color.white.g, (byte)Color.white.b, 255);
         startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32(255, 255, 255, 255);
         startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32(255, 255, 255, 0);
         startGamePannel.GetComponent<StartGamePannel>().Awake();
@@ -1390,7 +1390,7 @@ public class GameManager : MonoBehaviour
         }
         if (!stuff.player.alive && !died)
         {
-            startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32((byte)255, 0, 0, 255);
+            startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32(255, 0, 0, 255);
             startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32(255, 0, 0, 0);
             died = true;
         }
@@ -1445,8 +1445,8 @@ public class GameManager : MonoBehaviour
 
         startGamePannel.GetComponent<Image>().color = Color.black;
         startGamePannel.GetComponent<StartGamePannel>().startColor =
-            new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)255);
-        startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)0);
+            new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 255);
+        startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 0);
 
         FindObjectOfType<Light>().color = new Color32(105, 107, 124, 255);
 
@@ -1515,8 +1515,8 @@ public class GameManager : MonoBehaviour
         startGamePannel.SetActive(true);
         startGamePannel.GetComponent<StartGamePannel>().Awake();
 
-        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)0);
-        startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, (byte)0);
+        startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 0);
+        startGamePannel.GetComponent<StartGamePannel>().startColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 0);
         startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32(255, 255, 255, 255);
 
 

@@ -126,7 +126,7 @@ public class LobbyManager : MonoBehaviour
         if (rolePosition != -1)
         {
             Role.Roles -= 1;
-            Internet.GetDataFrom("RemoveRole.php?id=" + (rolePosition));
+            Internet.GetDataFrom("RemoveRole.php?id=" + rolePosition);
             OnUpdateRoleList();
         }
     }
@@ -219,7 +219,7 @@ public class LobbyManager : MonoBehaviour
         {
             lastIsHost = true;
             startGameButton.SetActive(true);
-            startGameButton.GetComponent<UnityEngine.UI.Button>().interactable = false;
+            startGameButton.GetComponent<Button>().interactable = false;
             readyButton.SetActive(false);
         }
         else
@@ -414,7 +414,7 @@ public class LobbyManager : MonoBehaviour
     public void SetRoleDetails(bool val, RoleType type = RoleType.None)
     {
 
-        RoleDetails.gameObject.SetActive(val);
+        RoleDetails.SetActive(val);
         if (val == true && type != RoleType.None)
         {
             Role.SetRoleDetails(RoleDetails, type);
@@ -456,7 +456,7 @@ public class LobbyManager : MonoBehaviour
         {
             if (obj.isLocalPlayer)
             {
-                obj.GetComponent<NetworkLobbyPlayer>().SendReadyToBeginMessage();
+                obj.SendReadyToBeginMessage();
             }
         }
 
@@ -470,7 +470,7 @@ public class LobbyManager : MonoBehaviour
         {
             if (obj.isLocalPlayer)
             {
-                obj.GetComponent<NetworkLobbyPlayer>().SendNotReadyToBeginMessage();
+                obj.SendNotReadyToBeginMessage();
             }
         }
         readyButton.SetActive(true);
@@ -490,13 +490,13 @@ public class LobbyManager : MonoBehaviour
         {
             SceneManager.LoadScene(1);
             Player player = FindObjectOfType<PrivateStuff>().player;
-            Internet.GetDataFrom("LeaveLobby.php?id=" + "\"" + player.id + "\"" + "&lobbyId=" + "\"" + player.lobbyId + "\"" + "&host=" + (stuff.player.host.ToString()));
+            Internet.GetDataFrom("LeaveLobby.php?id=" + "\"" + player.id + "\"" + "&lobbyId=" + "\"" + player.lobbyId + "\"" + "&host=" + stuff.player.host.ToString());
             return;
         }
         if (FindObjectOfType<PrivateStuff>())
         {
             Player player = FindObjectOfType<PrivateStuff>().player;
-            Internet.GetDataFrom("LeaveLobby.php?id=" + "\"" + player.id + "\"" + "&lobbyId=" + "\"" + player.lobbyId + "\"" + "&host=" + (stuff.player.host.ToString()));
+            Internet.GetDataFrom("LeaveLobby.php?id=" + "\"" + player.id + "\"" + "&lobbyId=" + "\"" + player.lobbyId + "\"" + "&host=" + stuff.player.host.ToString());
         }
         SceneManager.LoadScene(1);
     }
@@ -582,11 +582,11 @@ public class LobbyManager : MonoBehaviour
             }
             if (Role.Roles == FindObjectOfType<PrivateStuff>().playersList.values.Length)
             {
-                startGameButton.GetComponent<UnityEngine.UI.Button>().interactable = true;
+                startGameButton.GetComponent<Button>().interactable = true;
             }
             else
             {
-                startGameButton.GetComponent<UnityEngine.UI.Button>().interactable = false;
+                startGameButton.GetComponent<Button>().interactable = false;
             }
 
             if (!stuff.player.host)

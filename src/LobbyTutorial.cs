@@ -350,7 +350,7 @@ public class LobbyTutorial : MonoBehaviour
     /// <param name="type"></param>
     public void SetRoleDetails(bool val, RoleType type = RoleType.None)
     {
-        RoleDetails.gameObject.SetActive(val);
+        RoleDetails.SetActive(val);
         if (val)
         {
             if (type != 0)
@@ -397,7 +397,7 @@ public class LobbyTutorial : MonoBehaviour
         {
             if (localPlayer.isLocalPlayer)
             {
-                localPlayer.GetComponent<NetworkLobbyPlayer>().SendReadyToBeginMessage();
+                localPlayer.SendReadyToBeginMessage();
             }
         }
         readyButton.SetActive(false);
@@ -413,7 +413,7 @@ public class LobbyTutorial : MonoBehaviour
         {
             if (localPlayer.isLocalPlayer)
             {
-                localPlayer.GetComponent<NetworkLobbyPlayer>().SendNotReadyToBeginMessage();
+                localPlayer.SendNotReadyToBeginMessage();
             }
         }
         readyButton.SetActive(true);

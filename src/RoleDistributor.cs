@@ -175,7 +175,7 @@ public class RoleDistributor : NetworkBehaviour
                 int i = 0;
                 foreach (PlayerInstance player in players)
                 {
-                    player.GetComponent<PlayerInstance>().CallRpcChangeRoleOnClient((int)player.netId.Value, PlayerRoles[i]);
+                    player.CallRpcChangeRoleOnClient((int)player.netId.Value, PlayerRoles[i]);
                     i++;
                 }
             }

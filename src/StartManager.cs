@@ -115,7 +115,7 @@ public class StartManager : NetworkBehaviour
         }
         else
         {
-            lobbyDoesntExist.gameObject.SetActive(true);
+            lobbyDoesntExist.SetActive(true);
             lobbyDoesntExist.GetComponent<AutoDisable>().timer = 3.0f;
         }
     }
@@ -159,7 +159,7 @@ public class StartManager : NetworkBehaviour
 
                 else
                 {
-                    lobbyAlreadyExists.gameObject.SetActive(true);
+                    lobbyAlreadyExists.SetActive(true);
                     lobbyAlreadyExists.GetComponent<AutoDisable>().timer = 3.0f;
                 }
             }

@@ -60,7 +60,7 @@ public class TutorialGameManager : MonoBehaviour
     /// </summary>
     public void SetRoleDetails(bool v,RoleType type = RoleType.None)
     {
-        roleDetails.gameObject.SetActive(v);
+        roleDetails.SetActive(v);
        
         if (v && type != RoleType.None)
             Role.SetRoleDetails(roleDetails, type);
@@ -128,7 +128,7 @@ public class TutorialGameManager : MonoBehaviour
 
         // The camera moves up and back further with each player. For example, 8 players move it by
         // 0.3 + 3.2 = 3.5 units along that diagonal.
-        FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 0.4f * (float)lenghtOfPlayers;
+        FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 0.4f * lenghtOfPlayers;
         //we have the number of players
 
         float degreeSpacing = 360f / lenghtOfPlayers;
@@ -203,9 +203,9 @@ public class TutorialGameManager : MonoBehaviour
             if (pl.id == stuff.player.id)
             {
                 stuff.player.role = (int)RoleType.Escort;
-                ((Text)myRoleObject.transform.GetChild(1).GetComponent<Text>()).color = Role.GetNeededColorForText((RoleType)stuff.player.role);
+                myRoleObject.transform.GetChild(1).GetComponent<Text>().color = Role.GetNeededColorForText((RoleType)stuff.player.role);
                 myRoleObject.transform.GetChild(1).GetComponent<Text>().text = Role.GetNeededString((RoleType)stuff.player.role);
-                ((Image)myRoleObject.transform.GetChild(0).GetComponent<Image>()).color = Role.GetNeededColorForPannel((RoleType)stuff.player.role);
+                myRoleObject.transform.GetChild(0).GetComponent<Image>().color = Role.GetNeededColorForPannel((RoleType)stuff.player.role);
             }
         }
     }
@@ -243,7 +243,7 @@ public class TutorialGameManager : MonoBehaviour
         PrivateStuff localPlayer = FindObjectOfType<PrivateStuff>();
         // The host lists every role slot (Role.Roles), while others use the length of the received
         // list.
-        int length = localPlayer.player.host ? Role.Roles  : (int)localPlayer.rolesList.values.Length;
+        int length = localPlayer.player.host ? Role.Roles : localPlayer.rolesList.values.Length;
 
         for (int i = 0; i<length;i++)
         {
@@ -254,9 +254,9 @@ public class TutorialGameManager : MonoBehaviour
                 ob.GetComponent<RolePrefabInGame>().role = i;
                 ob.GetComponent<RolePrefabInGame>().roleType = localPlayer.rolesList.values[i].roleType;
 
-                ((Text)ob.transform.GetChild(1).GetComponent<Text>()).color = Role.GetNeededColorForText(localPlayer.rolesList.values[i].roleType);
+                ob.transform.GetChild(1).GetComponent<Text>().color = Role.GetNeededColorForText(localPlayer.rolesList.values[i].roleType);
                 ob.transform.GetChild(1).GetComponent<Text>().text = Role.GetNeededString(localPlayer.rolesList.values[i].roleType);
-                ((Image)ob.transform.GetChild(0).GetComponent<Image>()).color = Role.GetNeededColorForPannel(localPlayer.rolesList.values[i].roleType);
+                ob.transform.GetChild(0).GetComponent<Image>().color = Role.GetNeededColorForPannel(localPlayer.rolesList.values[i].roleType);
 
                 RolesGameObject.Add(ob);
             }
@@ -433,7 +433,7 @@ public class TutorialGameManager : MonoBehaviour
                     votingPannel.SetActive(true);
                     didTheFirstThingAtTrial = true;
                     sentExecutionMessage = false;
-                    dayTimerPanel.gameObject.SetActive(false);
+                    dayTimerPanel.SetActive(false);
 
                     string acctMsg;
 
@@ -491,7 +491,7 @@ public class TutorialGameManager : MonoBehaviour
                 // again in LateDown.
                 if (System.DateTime.Parse(stuff.lobby.endDayDate).Subtract(System.DateTime.Now).TotalSeconds < 0.5f && !convertedToNight)
                 {                   
-                    dayTimerPanel.gameObject.SetActive(false);
+                    dayTimerPanel.SetActive(false);
 
                     convertedToNight = true;
                     needsToGetData = false;
@@ -502,7 +502,7 @@ public class TutorialGameManager : MonoBehaviour
                 else if (!convertedToNight)
                 {
                     timeUntilEndDay = (float)System.DateTime.Parse(stuff.lobby.endDayDate).Subtract(System.DateTime.Now).TotalSeconds;
-                    dayTimerPanel.gameObject.SetActive(true);
+                    dayTimerPanel.SetActive(true);
                     dayTimerPanel.transform.GetChild(0).GetComponent<Text>().text = "Night in: " + ((int)System.DateTime.Parse(stuff.lobby.endDayDate).Subtract(System.DateTime.Now).TotalSeconds);
                 }
             }           
@@ -518,7 +518,7 @@ public class TutorialGameManager : MonoBehaviour
                 // NightTransition.
                 if (System.DateTime.Parse(stuff.lobby.endNightDate).Subtract(System.DateTime.Now).TotalSeconds < 0.5f && !convertedToDay)
                 {
-                    nightTimerPanel.gameObject.SetActive(false);
+                    nightTimerPanel.SetActive(false);
 
                     convertedToDay = true;
                     needsToGetData = false;
@@ -528,7 +528,7 @@ public class TutorialGameManager : MonoBehaviour
                 else if (!convertedToDay)
                 {
                     needsToGetData = false;
-                    nightTimerPanel.gameObject.SetActive(true);
+                    nightTimerPanel.SetActive(true);
                     nightTimerPanel.transform.GetChild(0).GetComponent<Text>().text = "Day in: " + ((int)System.DateTime.Parse(stuff.lobby.endNightDate).Subtract(System.DateTime.Now).TotalSeconds);
                 }
             }
@@ -630,7 +630,7 @@ public class TutorialGameManager : MonoBehaviour
         myState = GameState.Execution;
         dayTimer = 5;
         if (!GetMyEthan().Accused)
-            FindObjectOfType<WriteMessage>().Send(("May God have mercy upon his soul."), 3);
+            FindObjectOfType<WriteMessage>().Send("May God have mercy upon his soul.", 3);
 
         RemoveAccusations();
     }
@@ -657,11 +657,11 @@ public class TutorialGameManager : MonoBehaviour
         if (!GetMyEthan().Accused)
         {
             GuiltyInnocentButtons.SetActive(true);
-            FindObjectOfType<WriteMessage>().Send(("You may now vote and discuss his role claim"), 3.5f);
+            FindObjectOfType<WriteMessage>().Send("You may now vote and discuss his role claim", 3.5f);
         }
         else
         {
-            FindObjectOfType<WriteMessage>().Send(("You may now wait for the sentence"), 3.5f);
+            FindObjectOfType<WriteMessage>().Send("You may now wait for the sentence", 3.5f);
         }
 
         dayTimer = guiltyVotingTime +1;
@@ -697,7 +697,7 @@ public class TutorialGameManager : MonoBehaviour
             RemoveAccusations();
         }
 
-        FindObjectOfType<WriteMessage>().Send((str), 4);
+        FindObjectOfType<WriteMessage>().Send(str, 4);
         GuiltyInnocentButtons.SetActive(false);       
     }
 
@@ -877,7 +877,7 @@ public class TutorialGameManager : MonoBehaviour
         else
             msg = "You have been accused for crime against the town. Claim your role or say any defence you want.";
 
-        FindObjectOfType<WriteMessage>().Send((msg), 3);
+        FindObjectOfType<WriteMessage>().Send(msg, 3);
         dayTimer = 2;
     }
 
@@ -1022,7 +1022,7 @@ public class TutorialGameManager : MonoBehaviour
         startGamePannel.GetComponent<StartGamePannel>().startColor = startGamePannel.GetComponent<Image>().color = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 0);
         startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32((byte)Color.black.r, (byte)Color.black.g, (byte)Color.black.b, 255);
 
-        FindObjectOfType<WriteMessage>().Send(("It is too late to continue with voting today"), 1.5f);
+        FindObjectOfType<WriteMessage>().Send("It is too late to continue with voting today", 1.5f);
         StartCoroutine(LateRise());
 
         // Clearing convertedToDay allows the coming night end to start a day.
@@ -1257,7 +1257,7 @@ public class TutorialGameManager : MonoBehaviour
     private void SyncronizePlayerInstanceRoleWithEthanRole()
     {
         foreach (Player itr in FindObjectOfType<PrivateStuff>().playersList.values)
-            GetEthanWithId(itr.id).myRole = (RoleType)(itr.role);
+            GetEthanWithId(itr.id).myRole = (RoleType)itr.role;
     }
 
     private void CheckFor(RoleType role)
@@ -1490,8 +1490,8 @@ public class TutorialGameManager : MonoBehaviour
 
         startGamePannel.GetComponent<StartGamePannel>().Awake();
         startGamePannel.GetComponent<Image>().color = Color.white;
-        startGamePannel.GetComponent<StartGamePannel>().startColor = (Color32)Color.white;
-        startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32((byte)255, (byte)255, (byte)255, (byte)0);
+        startGamePannel.GetComponent<StartGamePannel>().startColor = Color.white;
+        startGamePannel.GetComponent<StartGamePannel>().endColor = new Color32(255, 255, 255, 0);
         myState = GameState.ConversionToDay;
         foreach (Ethan itr in ethans)
             itr.diedLastDay = false; //has to be reset to know the results
