@@ -255,7 +255,6 @@ public class GameManager : MonoBehaviour
 
         if (stuff.player.host)
         {
-            var data =
             Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(17).ToString("yyyy-MM-dd HH:mm:ss") + "'");
         }
 
@@ -362,8 +361,7 @@ public class GameManager : MonoBehaviour
             if (skipped >= (Ethan.EthansAlive % 2 == 0 ? Ethan.EthansAlive / 2 + 1 : (Ethan.EthansAlive + 1) / 2) && !this.skipped)
             {
 
-                var skipData =
-                    Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(4).ToString("yyyy-MM-dd HH:mm:ss") + "'");
+                Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(4).ToString("yyyy-MM-dd HH:mm:ss") + "'");
                 this.skipped = true;
             }
 
@@ -377,7 +375,6 @@ public class GameManager : MonoBehaviour
                 {
                     didStartTrial = true;
 
-                    var trialData =
                     Internet.GetDataFrom("SetEndDefenceDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(45f).ToString("yyyy-MM-dd HH:mm:ss") + "'");
                 }
 
@@ -704,7 +701,7 @@ public class GameManager : MonoBehaviour
         {
             if (stuff.player.host)
             {
-                var data = Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(-102).ToString("yyyy-MM-dd HH:mm:ss") + "'");
+                Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(-102).ToString("yyyy-MM-dd HH:mm:ss") + "'");
             }
 
         }
@@ -712,7 +709,6 @@ public class GameManager : MonoBehaviour
         {
             if (stuff.player.host)
             {
-                var data =
                 Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(4).ToString("yyyy-MM-dd HH:mm:ss") + "'");
             }
         }
@@ -740,7 +736,6 @@ public class GameManager : MonoBehaviour
         stuff.lobby.endDefenceDate = string.Empty;
         if (stuff.player.host)
         {
-            var data =
             Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(timeUntilEndDay).ToString("yyyy-MM-dd HH:mm:ss") + "'");
         }
 
@@ -1004,7 +999,7 @@ public class GameManager : MonoBehaviour
     {
         SkipButton.SetActive(false);
         GetMyEthan().skipped = true;
-        var data = Internet.GetDataFrom("SkipDay.php?id=" + stuff.player.id);
+        Internet.GetDataFrom("SkipDay.php?id=" + stuff.player.id);
     }
 
     void Won(Alingment alig)
@@ -1014,8 +1009,7 @@ public class GameManager : MonoBehaviour
 
         if (stuff.player.host)
         {
-            var end =
-                    Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(-101f).ToString("yyyy-MM-dd HH:mm:ss") + "'");
+            Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(-101f).ToString("yyyy-MM-dd HH:mm:ss") + "'");
         }
         dayTimerPanel.SetActive(false);
         nightTimerPanel.SetActive(false);
@@ -1028,14 +1022,14 @@ public class GameManager : MonoBehaviour
     {
         yield return new WaitForSeconds(6);
         var player = FindObjectOfType<PrivateStuff>().player;
-        var data = Internet.GetDataFrom("LeaveLobby.php?id=\"" + player.id + "\"&lobbyId=\"" + player.lobbyId + "\"&host=" + stuff.player.host);
+        Internet.GetDataFrom("LeaveLobby.php?id=\"" + player.id + "\"&lobbyId=\"" + player.lobbyId + "\"&host=" + stuff.player.host);
         SceneManager.LoadScene(1);
     }
 
     public void InstantLeaveGame()
     {
         var player = FindObjectOfType<PrivateStuff>().player;
-        var data = Internet.GetDataFrom("LeaveLobby.php?id=\"" + player.id + "\"&lobbyId=\"" + player.lobbyId + "\"&host=" + stuff.player.host);
+        Internet.GetDataFrom("LeaveLobby.php?id=\"" + player.id + "\"&lobbyId=\"" + player.lobbyId + "\"&host=" + stuff.player.host);
         SceneManager.LoadScene(1);
     }
 
@@ -1247,11 +1241,10 @@ public class GameManager : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         if (stuff.player.host)
         {
-            var data =
-                Internet.GetDataFrom("SetEndNightDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(30).ToString("yyyy-MM-dd HH:mm:ss") + "'");
+            Internet.GetDataFrom("SetEndNightDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(30).ToString("yyyy-MM-dd HH:mm:ss") + "'");
         }
         yield return new WaitForSeconds(1.7f);
-        var data1 = Internet.GetDataFrom("RefreshTargets.php?id=" + stuff.player.id);
+        Internet.GetDataFrom("RefreshTargets.php?id=" + stuff.player.id);
         RestabilizeStuff();
         yield return new WaitForSeconds(2.6f);
 
@@ -1327,7 +1320,6 @@ public class GameManager : MonoBehaviour
         convertedToNight = false;
         if (stuff.player.host)
         {
-            var data =
             Internet.GetDataFrom("SetEndDayDate.php?lobbyId=" + stuff.player.lobbyId + "&time='" + System.DateTime.Now.AddSeconds(260).ToString("yyyy-MM-dd HH:mm:ss") + "'");
         }
 
@@ -1481,19 +1473,19 @@ public class GameManager : MonoBehaviour
     public void VoteGuilty()
     {
 
-        var data = Internet.GetDataFrom("Vote.php?id=" + stuff.player.id + "&target=0");
+        Internet.GetDataFrom("Vote.php?id=" + stuff.player.id + "&target=0");
     }
 
     public void AbstainVote()
     {
 
-        var data = Internet.GetDataFrom("Vote.php?id=" + stuff.player.id + "&target=2");
+        Internet.GetDataFrom("Vote.php?id=" + stuff.player.id + "&target=2");
     }
 
     public void VoteInnocent()
     {
 
-        var data = Internet.GetDataFrom("Vote.php?id=" + stuff.player.id + "&target=1");
+        Internet.GetDataFrom("Vote.php?id=" + stuff.player.id + "&target=1");
     }
 
     public Ethan GetMyEthan()
@@ -1923,7 +1915,7 @@ public class GameManager : MonoBehaviour
         {
             if (eth.selected)
             {
-                var data = Internet.GetDataFrom("Target1.php?id=" + stuff.player.id + "&target=" + eth.playerId);
+                Internet.GetDataFrom("Target1.php?id=" + stuff.player.id + "&target=" + eth.playerId);
                 stuff.player.playerTarget1 = eth.playerId;
                 eth.selected = false;
                 GodfatherPanel.SetActive(false);
@@ -1939,7 +1931,7 @@ public class GameManager : MonoBehaviour
         {
             if (eth.selected)
             {
-                var data = Internet.GetDataFrom("Target2.php?id=" + stuff.player.id + "&target=" + eth.playerId);
+                Internet.GetDataFrom("Target2.php?id=" + stuff.player.id + "&target=" + eth.playerId);
                 stuff.player.playerTarget2 = eth.playerId;
                 eth.selected = false;
                 GodfatherPanel.SetActive(false);
@@ -1955,7 +1947,7 @@ public class GameManager : MonoBehaviour
         {
             if (eth.selected)
             {
-                var data = Internet.GetDataFrom("Vote.php?id=" + stuff.player.id + "&target=" + eth.playerId);
+                Internet.GetDataFrom("Vote.php?id=" + stuff.player.id + "&target=" + eth.playerId);
             }
         }
 

@@ -49,8 +49,6 @@ public static class Internet {
 		try { string MySite = Environment.GetEnvironmentVariable("GAME_SERVER") ?? "https://game-server.example/";
 			url = MySite + url;
 
-			string info =string.Empty;
-
 			if(!done){
 				
 

@@ -316,7 +316,6 @@ public class LobbyTutorial : MonoBehaviour
 
         for (int i = 0; i < maxRoles; ++i)
         {
-            int letter = 0;
             if (rolesList.values[i].roleType != 0)
             {
                 // Slots with RoleType.None are skipped, so RolePrefab.role keeps the array index,
@@ -340,7 +339,6 @@ public class LobbyTutorial : MonoBehaviour
 
                 RolesGameObject.Add(role);
             }
-            letter++;
         }
     }
     /// <summary>

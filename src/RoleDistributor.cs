@@ -41,17 +41,6 @@ public class RoleDistributor : NetworkBehaviour
             PlayerRoles[13] = playerRole14;
             PlayerRoles[14] = playerRole15;
             int i = 0;
-            //Get the PlayerLobbySpawner that is host
-            PlayerLobbySpawner host = new PlayerLobbySpawner();
-            PlayerLobbySpawner[] PlayerLobbySpawners = FindObjectsOfType<PlayerLobbySpawner>();
-            foreach (PlayerLobbySpawner player in PlayerLobbySpawners)
-            {
-                if (player.isHost)
-                {
-                    host = player;
-                    break;
-                }
-            }
             PlayerInstance[] players = FindObjectsOfType<PlayerInstance>();
             // Roles are matched to players by the order FindObjectsOfType returns them, so both
             // sides rely on seeing players in the same order.
@@ -85,7 +74,6 @@ public class RoleDistributor : NetworkBehaviour
                 if (player.isHost)
                 {
                     //Get the role list from the host
-                    int i = 0;
                     foreach (Role role in player.Roles)
                     {
                         // Only cards with a type other than None count towards realRoles, the
@@ -95,7 +83,6 @@ public class RoleDistributor : NetworkBehaviour
                             realRoles++;
                             RolesToGive[realRoles - 1] = role;
                         }
-                        i++;
                     }
                     break;
                 }
@@ -112,11 +99,6 @@ public class RoleDistributor : NetworkBehaviour
     void AssignRoles()
     {
         int i = 0;
-        List<int> myNumbers = new List<int>();
-        for(int index = 0; index < RolesToGive.Count; index++)
-        {
-            myNumbers.Add(index);
-        }
         PlayerInstance[] players = FindObjectsOfType<PlayerInstance>();
         foreach (PlayerInstance player in players)
         {
