@@ -1854,7 +1854,7 @@ public class GameManager : MonoBehaviour
         if (canUseActions)
         {
 
-            if (stuff.player.role == 10)
+            if (stuff.player.role == (int)RoleType.Jester)
             {
                 if (GetEthanWithId(stuff.player.id).diedLastDay) UpdateGameObjectButNotForSelft(GodfatherPanel, selected, id);
             }

@@ -316,7 +316,7 @@ public class LobbyTutorial : MonoBehaviour
 
         for (int i = 0; i < maxRoles; ++i)
         {
-            if (rolesList.values[i].roleType != 0)
+            if (rolesList.values[i].roleType != RoleType.None)
             {
                 // Slots with RoleType.None are skipped, so RolePrefab.role keeps the array index,
                 // not the position on screen.
@@ -351,7 +351,7 @@ public class LobbyTutorial : MonoBehaviour
         RoleDetails.SetActive(val);
         if (val)
         {
-            if (type != 0)
+            if (type != RoleType.None)
             { //set the role descriiption
                 Role.SetRoleDetails(RoleDetails, type);
             }

@@ -55,7 +55,7 @@ public class RoleDistributor : NetworkBehaviour
     {
         for(int i = 0; i < 15; i++)
         {
-            RolesToGive.Add(new Role(0, i));
+            RolesToGive.Add(new Role((int)RoleType.None, i));
             PlayerRoles.Add(0);
         }
     }
