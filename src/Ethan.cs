@@ -54,7 +54,7 @@ public class Ethan : MonoBehaviour {
     /// <summary>
     /// Ensures the tombstone is built only once after the player dies.
     /// </summary>
-    private bool destroyedCorp;
+    private bool destroyedCorpse;
 
     /// <summary>
     /// Clears the highlight on every figure in the scene, including this one, so at most one can
@@ -167,9 +167,9 @@ public class Ethan : MonoBehaviour {
         }
         else
         {
-            if (!destroyedCorp)
+            if (!destroyedCorpse)
             {
-                destroyedCorp = true;
+                destroyedCorpse = true;
                 GameObject tombstone = Instantiate(TombStone);
                 tombstone.transform.SetParent(transform);
                 // Sits one unit above the figure, parented so it moves with it.

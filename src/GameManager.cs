@@ -109,7 +109,7 @@ public class GameManager : MonoBehaviour
 
     public PrivateStuff stuff;
 
-    bool convertedToVotingFace;
+    bool convertedToVotingPhase;
     bool convertedToNight;
     bool sentExecutionMessage;
 
@@ -177,7 +177,7 @@ public class GameManager : MonoBehaviour
     private bool didTheFirstThingAtTrial;
     public bool convertedToResults;
 
-    void Startt()
+    void CreateGame()
     {
         if (ethans.Length != 0) return;
 
@@ -234,10 +234,10 @@ public class GameManager : MonoBehaviour
 
         foreach (var x in FindObjectsOfType<Ethan>())
         {
-            var Player = GetPlayerWithId(x.playerId);
+            var player = GetPlayerWithId(x.playerId);
 
-            x.isAlive = Player.alive;
-            x.myRole = (RoleType)Player.role;
+            x.isAlive = player.alive;
+            x.myRole = (RoleType)player.role;
 
             if (x.myRole == RoleType.Veteran) x.alertsLeft = 3;
             if (isMyselfMafia && Role.IsMafiaRole(x.myRole) && x.playerId != FindObjectOfType<PrivateStuff>().player.id)
@@ -245,8 +245,8 @@ public class GameManager : MonoBehaviour
 
 
 
-            x.IdOfTarget = Player.playerTarget1;
-            x.IdOfSecondTarget = Player.playerTarget2;
+            x.IdOfTarget = player.playerTarget1;
+            x.IdOfSecondTarget = player.playerTarget2;
         }
         var stuff = FindObjectOfType<PrivateStuff>();
 
@@ -272,8 +272,8 @@ public class GameManager : MonoBehaviour
     void GetPlayersVotesAndTargets()
     {
         var data = Internet.GetDataFrom("GetLobbyPlayers.php?lobbyId=" + FindObjectOfType<PrivateStuff>().player.lobbyId.ToString());
-        var dataNew = "{\"values\":" + data + "}";
-        FindObjectOfType<PrivateStuff>().playersList = JsonUtility.FromJson<LobbyManager.Players>(dataNew);
+        var json = "{\"values\":" + data + "}";
+        FindObjectOfType<PrivateStuff>().playersList = JsonUtility.FromJson<LobbyManager.Players>(json);
         var stuff = FindObjectOfType<PrivateStuff>();
         foreach (var player in stuff.playersList.values)
         {
@@ -290,44 +290,44 @@ public class GameManager : MonoBehaviour
 
         if (isMyselfMafia) FriendsText.text = string.Empty;
 
-        foreach (var ethann in ethans)
+        foreach (var ethan in ethans)
         {
-            var Player = GetPlayerWithId(ethann.playerId);
+            var player = GetPlayerWithId(ethan.playerId);
 
-            if (ethann.playerId == stuff.player.id)
+            if (ethan.playerId == stuff.player.id)
             {
-                myRoleObject.transform.GetChild(1).gameObject.GetComponent<Text>().color = Role.GetNeededColorForText(ethann.myRole);
-                myRoleObject.transform.GetChild(1).gameObject.GetComponent<Text>().text = Role.GetNeededString(ethann.myRole);
-                myRoleObject.transform.GetChild(0).gameObject.GetComponent<Image>().color = Role.GetNeededColorForPannel(ethann.myRole);
+                myRoleObject.transform.GetChild(1).gameObject.GetComponent<Text>().color = Role.GetNeededColorForText(ethan.myRole);
+                myRoleObject.transform.GetChild(1).gameObject.GetComponent<Text>().text = Role.GetNeededString(ethan.myRole);
+                myRoleObject.transform.GetChild(0).gameObject.GetComponent<Image>().color = Role.GetNeededColorForPannel(ethan.myRole);
             }
 
-            if (Player != null)
-                ethann.skipped = Player.skippedDay;
+            if (player != null)
+                ethan.skipped = player.skippedDay;
 
-            if (ethann.skipped) skipped++;
+            if (ethan.skipped) skipped++;
 
-            if (Player != null)
+            if (player != null)
             {
-                ethann.IdOfTarget = Player.playerTarget1;
-                ethann.IdOfSecondTarget = Player.playerTarget2;
-                ethann.idOfVoted = Player.votes;
+                ethan.IdOfTarget = player.playerTarget1;
+                ethan.IdOfSecondTarget = player.playerTarget2;
+                ethan.idOfVoted = player.votes;
             }
             else
             {
-                ethann.IdOfTarget = -1;
-                ethann.IdOfSecondTarget = -1;
-                ethann.idOfVoted = 0;
-                if (ethann.isAlive)
+                ethan.IdOfTarget = -1;
+                ethan.IdOfSecondTarget = -1;
+                ethan.idOfVoted = 0;
+                if (ethan.isAlive)
                 {
                     Ethan.EthansAlive--;
-                    ethann.isAlive = false;
+                    ethan.isAlive = false;
 
                     CheckIfLastKillRoleFromMafiaOrEndGame();
                 }
 
             }
 
-            if (ethann.playerId == FindObjectOfType<PrivateStuff>().player.id && Role.IsMafiaRole(ethann.myRole))
+            if (ethan.playerId == FindObjectOfType<PrivateStuff>().player.id && Role.IsMafiaRole(ethan.myRole))
             {
                 FriendsPanel.SetActive(true);
                 isMyselfMafia = true;
@@ -335,10 +335,10 @@ public class GameManager : MonoBehaviour
 
             if (isMyselfMafia)
             {
-                if (Role.IsMafiaRole(ethann.myRole) && ethann.playerId != FindObjectOfType<PrivateStuff>().player.id)
+                if (Role.IsMafiaRole(ethan.myRole) && ethan.playerId != FindObjectOfType<PrivateStuff>().player.id)
                 {
                     FriendsPanel.SetActive(true);
-                    FriendsText.text += ethann.Name + "(" + ethann.myRole + ")\n";
+                    FriendsText.text += ethan.Name + "(" + ethan.myRole + ")\n";
                 }
 
             }
@@ -347,7 +347,7 @@ public class GameManager : MonoBehaviour
 
             foreach (var eth in ethans)
             {
-                if (eth.playerId == ethann.idOfVoted)
+                if (eth.playerId == ethan.idOfVoted)
                 {
                     eth.numberOfVotes++;
                 }
@@ -366,9 +366,9 @@ public class GameManager : MonoBehaviour
             }
 
         }
-        foreach (var ethann in ethans)
+        foreach (var ethan in ethans)
         {
-            if (ethann.numberOfVotes >= (Ethan.EthansAlive % 2 == 0 ? Ethan.EthansAlive / 2 + 1 : (Ethan.EthansAlive + 1) / 2) && stuff.lobby.endDayDate != string.Empty && stuff.player.host && !didStartTrial)
+            if (ethan.numberOfVotes >= (Ethan.EthansAlive % 2 == 0 ? Ethan.EthansAlive / 2 + 1 : (Ethan.EthansAlive + 1) / 2) && stuff.lobby.endDayDate != string.Empty && stuff.player.host && !didStartTrial)
             {
                 timeUntilEndDay = (float)System.DateTime.Parse(stuff.lobby.endDayDate).Subtract(System.DateTime.Now).TotalSeconds;
                 if (timeUntilEndDay > 6)
@@ -387,8 +387,8 @@ public class GameManager : MonoBehaviour
     void GetPlayers()
     {
         var data = Internet.GetDataFrom("GetLobbyPlayers.php?lobbyId=" + FindObjectOfType<PrivateStuff>().player.lobbyId.ToString());
-        var dataNew = "{\"values\":" + data + "}";
-        FindObjectOfType<PrivateStuff>().playersList = JsonUtility.FromJson<LobbyManager.Players>(dataNew);
+        var json = "{\"values\":" + data + "}";
+        FindObjectOfType<PrivateStuff>().playersList = JsonUtility.FromJson<LobbyManager.Players>(json);
         var stuff = FindObjectOfType<PrivateStuff>();
         foreach (var player in stuff.playersList.values)
         {
@@ -434,16 +434,16 @@ public class GameManager : MonoBehaviour
         {
             if (stuff.rolesList.values[i].roleType == RoleType.None)
                 continue;
-            var copy1 = Instantiate(rolePrefab, GameObject.Find("PlaceForRolesList").transform);
-            copy1.GetComponent<RolePrefabInGame>().role = i;
-            copy1.GetComponent<RolePrefabInGame>().roleType = stuff.rolesList.values[i].roleType;
+            var role = Instantiate(rolePrefab, GameObject.Find("PlaceForRolesList").transform);
+            role.GetComponent<RolePrefabInGame>().role = i;
+            role.GetComponent<RolePrefabInGame>().roleType = stuff.rolesList.values[i].roleType;
 
-            copy1.transform.GetChild(1).gameObject.GetComponent<Text>().color = Role.GetNeededColorForText(stuff.rolesList.values[i].roleType);
-            copy1.transform.GetChild(1).gameObject.GetComponent<Text>().text = Role.GetNeededString(stuff.rolesList.values[i].roleType);
+            role.transform.GetChild(1).gameObject.GetComponent<Text>().color = Role.GetNeededColorForText(stuff.rolesList.values[i].roleType);
+            role.transform.GetChild(1).gameObject.GetComponent<Text>().text = Role.GetNeededString(stuff.rolesList.values[i].roleType);
 
-            copy1.transform.GetChild(0).gameObject.GetComponent<Image>().color = Role.GetNeededColorForPannel(stuff.rolesList.values[i].roleType);
+            role.transform.GetChild(0).gameObject.GetComponent<Image>().color = Role.GetNeededColorForPannel(stuff.rolesList.values[i].roleType);
 
-            RolesGameObject.Add(copy1);
+            RolesGameObject.Add(role);
 
         }
     }
@@ -549,7 +549,7 @@ public class GameManager : MonoBehaviour
 
                     FindObjectOfType<WriteMessage>().Send(message, 4);
                 }
-                else if (System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds < 20 && !convertedToVotingFace)
+                else if (System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds < 20 && !convertedToVotingPhase)
                 {
 
                     convertedToResults = false;
@@ -564,7 +564,7 @@ public class GameManager : MonoBehaviour
                         }
                     }
 
-                    convertedToVotingFace = true;
+                    convertedToVotingPhase = true;
                     needsToGetData = false;
 
                 }
@@ -574,7 +574,7 @@ public class GameManager : MonoBehaviour
 
                     SkipPanel.SetActive(false);
                     GetPlayersVotesAndTargets();
-                    convertedToVotingFace = false;
+                    convertedToVotingPhase = false;
                     votingPannel.SetActive(true);
                     didTheFirstThingAtTrial = true;
                     sentExecutionMessage = false;
@@ -601,7 +601,7 @@ public class GameManager : MonoBehaviour
                     FindObjectOfType<WriteMessage>().Send(message, 3.7f);
 
                 }
-                else if (!convertedToVotingFace)
+                else if (!convertedToVotingPhase)
                 {
                     var time = (int)System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds - 20;
                     votingPannel.transform.GetChild(0).gameObject.GetComponent<Text>().text = "Vote in " + time.ToString();
@@ -622,10 +622,10 @@ public class GameManager : MonoBehaviour
 
             if (isNight) StartCoroutine(WaitThenDay());
 
-            if (didStartTrial || convertedToVotingFace || didTheFirstThingAtTrial || convertedToResults)
+            if (didStartTrial || convertedToVotingPhase || didTheFirstThingAtTrial || convertedToResults)
             {
                 convertedToResults = false;
-                convertedToVotingFace = false;
+                convertedToVotingPhase = false;
                 didStartTrial = false;
                 didTheFirstThingAtTrial = false;
                 SkipPanel.SetActive(true);
@@ -762,7 +762,7 @@ public class GameManager : MonoBehaviour
                 ConvertToConversionToConversionToDay();
                 break;
             case GameState.ConversionToConversionToDay:
-                ConvertToConverstionToDay();
+                ConvertToConversionToDay();
                 break;
             case GameState.ConversionToTrial:
                 ConvertToTrial();
@@ -1002,7 +1002,7 @@ public class GameManager : MonoBehaviour
         Internet.GetDataFrom("SkipDay.php?id=" + stuff.player.id);
     }
 
-    void Won(Alingment alig)
+    void Won(Alingment alignment)
     {
         StartCoroutine(LeaveGame());
         SkipPanel.SetActive(false);
@@ -1014,7 +1014,7 @@ public class GameManager : MonoBehaviour
         dayTimerPanel.SetActive(false);
         nightTimerPanel.SetActive(false);
 
-        wonAlingment = alig;
+        wonAlingment = alignment;
         DoEndGameStuff();
     }
 
@@ -1091,68 +1091,68 @@ public class GameManager : MonoBehaviour
     {
 
         int count = 0;
-        string targetName = null;
+        string jailedNames = null;
 
         foreach (var x in ethans)
         {
             if (x.jailed)
             {
-                if (count > 0) targetName += ", ";
+                if (count > 0) jailedNames += ", ";
                 count++;
 
-                targetName += x.Name;
+                jailedNames += x.Name;
             }
         }
 
-        if (count > 1) targetName += " were jailed last night and didn't do their actions.";
-        if (count == 1) targetName += " was jailed last night and didn't do his action.";
+        if (count > 1) jailedNames += " were jailed last night and didn't do their actions.";
+        if (count == 1) jailedNames += " was jailed last night and didn't do his action.";
 
         if (count > 0)
-            JailedChat.Write(targetName, 5);
+            JailedChat.Write(jailedNames, 5);
 
-        var mySelft = GetMyEthan();
+        var myEthan = GetMyEthan();
         if (currentDay != 1)
         {
             
-            if (mySelft.myRole == RoleType.Veteran)
+            if (myEthan.myRole == RoleType.Veteran)
             {
-                int count1 = 0;
-                if (mySelft.alerted)
+                int vetKills = 0;
+                if (myEthan.alerted)
                 {
                     foreach (var x in FindObjectsOfType<Ethan>())
                     {
                         if (!x.isAlive && !x.diedFromVet) continue;
-                        if (x.diedFromVet) count1++;
+                        if (x.diedFromVet) vetKills++;
                     }
-                    if (count1 == 0) vetKillsChat.Write("You didn't kill anyone while on alert.", 4);
-                    if (count1 == 1) vetKillsChat.Write("You killed only someone while on alert.", 4);
-                    if (count1 > 1) vetKillsChat.Write("You killed " + count1.ToString() + " people while on alert.", 4);
+                    if (vetKills == 0) vetKillsChat.Write("You didn't kill anyone while on alert.", 4);
+                    if (vetKills == 1) vetKillsChat.Write("You killed only someone while on alert.", 4);
+                    if (vetKills > 1) vetKillsChat.Write("You killed " + vetKills.ToString() + " people while on alert.", 4);
                 }
 
             }
 
 
-            if (mySelft.jailed) roleBlockedChat.Write("You were jailed and couldn't do any action", 4);
+            if (myEthan.jailed) roleBlockedChat.Write("You were jailed and couldn't do any action", 4);
             else
             {
-                if (mySelft.myRole == RoleType.Sheriff) WriteSheriffResults();
-                if (mySelft.myRole == RoleType.Informer) WriteInformerResults();
-                if (mySelft.myRole == RoleType.Witch ) WriteInformerResults();
+                if (myEthan.myRole == RoleType.Sheriff) WriteSheriffResults();
+                if (myEthan.myRole == RoleType.Informer) WriteInformerResults();
+                if (myEthan.myRole == RoleType.Witch ) WriteInformerResults();
 
             }
 
-            if (mySelft.witched) witchedChat.Write("You were controlled by a  " + "<color=#8A2BE2>witch</color>.", 3);
-            if (mySelft.savedFromAttack) savedChat.Write("You were saved by a " + "\n <color=#00FF00>doctor</color>.", 3);
+            if (myEthan.witched) witchedChat.Write("You were controlled by a  " + "<color=#8A2BE2>witch</color>.", 3);
+            if (myEthan.savedFromAttack) savedChat.Write("You were saved by a " + "\n <color=#00FF00>doctor</color>.", 3);
         }
     }
 
     void WriteInformerResults()
     {
-        var mySelft = GetMyEthan();
+        var myEthan = GetMyEthan();
 
-        if (mySelft.informerFinding == RoleType.None) return;
+        if (myEthan.informerFinding == RoleType.None) return;
 
-        string target = "Your target is a " + Role.GetNeededString(mySelft.informerFinding);
+        string target = "Your target is a " + Role.GetNeededString(myEthan.informerFinding);
 
 
         chat.Write(target, 3);
@@ -1161,25 +1161,25 @@ public class GameManager : MonoBehaviour
 
     void WriteSheriffResults()
     {
-        var mySelft = GetMyEthan();
+        var myEthan = GetMyEthan();
 
-        if (mySelft.sheriffFinding == SheriffFinding.NotASheriff) return;
+        if (myEthan.sheriffFinding == SheriffFinding.NotASheriff) return;
 
         string target = null;
 
-        target = GetEthanWithId(mySelft.IdOfTarget).Name;
+        target = GetEthanWithId(myEthan.IdOfTarget).Name;
 
-        if (mySelft.sheriffFinding == SheriffFinding.Mafia)
+        if (myEthan.sheriffFinding == SheriffFinding.Mafia)
         {
             target += " appears to be a member of " + "<color=#f60002>mafia</color>";
 
         }
-        else if (mySelft.sheriffFinding == SheriffFinding.Unsuspicious)
+        else if (myEthan.sheriffFinding == SheriffFinding.Unsuspicious)
         {
             target += " appears to be unsuspicious";
 
         }
-        else if (mySelft.sheriffFinding == SheriffFinding.SerialKiller)
+        else if (myEthan.sheriffFinding == SheriffFinding.SerialKiller)
         {
             target += " appears to be a " + "<color=#0000FF>Serial Killer</color>";
 
@@ -1190,7 +1190,7 @@ public class GameManager : MonoBehaviour
         }
 
 
-        if (mySelft.IdOfTarget > 0) chat.Write(target, 3);
+        if (myEthan.IdOfTarget > 0) chat.Write(target, 3);
     }
 
     void ConvertToConversionToNight()
@@ -1710,9 +1710,9 @@ public class GameManager : MonoBehaviour
                 break;
             case Action.InformerCheck:
 
-                RoleType roleRecived = target.myRole;
-                if (producer.blocked) roleRecived = RoleType.Escort;
-                producer.informerFinding = roleRecived;
+                RoleType foundRole = target.myRole;
+                if (producer.blocked) foundRole = RoleType.Escort;
+                producer.informerFinding = foundRole;
 
                 break;
         }
@@ -1720,27 +1720,27 @@ public class GameManager : MonoBehaviour
 
     void KillForMafia()
     {
-        var mTarget = GetEthanWithId(idOfMafiaTarget);
+        var target = GetEthanWithId(idOfMafiaTarget);
         if (mafiaProducer == null) return;
         if (!mafiaProducer.blocked)
         {
-            if (mTarget.myRole != RoleType.SerialKiller && mTarget.myRole != RoleType.Godfather)
+            if (target.myRole != RoleType.SerialKiller && target.myRole != RoleType.Godfather)
             {
-                if (!mTarget.saved)
+                if (!target.saved)
                 {
                     GetEthanWithId(idOfMafiaTarget).isAlive = false;
                     Ethan.EthansAlive--;
                 }
                 else
                 {
-                    if (mTarget.myRole == RoleType.Veteran) return;
-                    mTarget.savedFromAttack = true;
+                    if (target.myRole == RoleType.Veteran) return;
+                    target.savedFromAttack = true;
                 }
             }
         }
     }
 
-    void ConvertToConverstionToDay()
+    void ConvertToConversionToDay()
     {
 
         foreach (Ethan ethan in ethans)
@@ -1821,7 +1821,7 @@ public class GameManager : MonoBehaviour
         }
         if (waitABit < 0 && !doOnce)
         {
-            Startt();
+            CreateGame();
             doOnce = true;
         }
         else waitABit -= Time.deltaTime;
@@ -1965,7 +1965,7 @@ public class GameManager : MonoBehaviour
 
     }
 
-    private void DoStuffHere(string name, int id)
+    private void SendVote(string name, int id)
     {
         foreach (PlayerInstance playerInstance in FindObjectsOfType<PlayerInstance>())
         {

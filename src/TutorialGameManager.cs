@@ -108,35 +108,35 @@ public class TutorialGameManager : MonoBehaviour
     }
 
     #region CreateGame
-    void Startt()
+    void CreateGame()
     {
         // A non-empty ethans array means the seats already exist.
         if (ethans.Length != 0)
             return; //already initialized
 
         PrivateStuff stuff = FindObjectOfType<PrivateStuff>();
-        int lenghtOfPlayers = stuff.playersList.values.Length;
+        int playersCount = stuff.playersList.values.Length;
         // Radius grows with the player count and is then divided by a factor. For example, 10
         // players gives a radius of 10 / 4.3 ≈ 2.33.
-        radius = lenghtOfPlayers;
-        if (lenghtOfPlayers > 12)
+        radius = playersCount;
+        if (playersCount > 12)
             FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 1f;
-        else if (lenghtOfPlayers > 10)
+        else if (playersCount > 10)
             FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 0.5f;
         else
             FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 0.3f;
 
         // The camera moves up and back further with each player. For example, 8 players move it by
         // 0.3 + 3.2 = 3.5 units along that diagonal.
-        FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 0.4f * lenghtOfPlayers;
+        FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 0.4f * playersCount;
         //we have the number of players
 
-        float degreeSpacing = 360f / lenghtOfPlayers;
-        GameObject towerDirection = GameObject.Find("Direction");
+        float degreeSpacing = 360f / playersCount;
+        GameObject direction = GameObject.Find("Direction");
         float currentRotation = 180;
-        if (lenghtOfPlayers > 8) radius /= 4.3f;
-        else if (lenghtOfPlayers >= 6) radius /= 3.3f;
-        else if (lenghtOfPlayers > 2) radius /= 3;
+        if (playersCount > 8) radius /= 4.3f;
+        else if (playersCount >= 6) radius /= 3.3f;
+        else if (playersCount > 2) radius /= 3;
 
         foreach (var itr in stuff.playersList.values)
         {
@@ -148,11 +148,11 @@ public class TutorialGameManager : MonoBehaviour
             myPlayerObject.GetComponent<Ethan>().numberOfVotes = 0;
             // The Direction object is turned one spacing step per player, so each seat lands on
             // the next point of the circle.
-            myPlayerObject.transform.position = towerDirection.transform.forward * radius;
+            myPlayerObject.transform.position = direction.transform.forward * radius;
             myPlayerObject.transform.Rotate(new Vector3(0, currentRotation, 0));
             myPlayerObject.transform.GetChild(1).GetChild(0).GetChild(1).gameObject.GetComponent<Text>().text = itr.name;
             currentRotation += degreeSpacing;
-            towerDirection.transform.Rotate(new Vector3(0, degreeSpacing, 0));
+            direction.transform.Rotate(new Vector3(0, degreeSpacing, 0));
         }
         ethans = FindObjectsOfType<Ethan>();
         Ethan.EthansAlive = ethans.Length;
@@ -240,23 +240,23 @@ public class TutorialGameManager : MonoBehaviour
         foreach (GameObject obs in RolesGameObject)
             Destroy(obs);
 
-        PrivateStuff localPlayer = FindObjectOfType<PrivateStuff>();
+        PrivateStuff stuff = FindObjectOfType<PrivateStuff>();
         // The host lists every role slot (Role.Roles), while others use the length of the received
         // list.
-        int length = localPlayer.player.host ? Role.Roles : localPlayer.rolesList.values.Length;
+        int length = stuff.player.host ? Role.Roles : stuff.rolesList.values.Length;
 
         for (int i = 0; i<length;i++)
         {
             // Slots with RoleType.None get no entry.
-            if (localPlayer.rolesList.values[i].roleType != RoleType.None)
+            if (stuff.rolesList.values[i].roleType != RoleType.None)
             {
                 GameObject ob = Instantiate(rolePrefab, GameObject.Find("PlaceForRolesList").transform);
                 ob.GetComponent<RolePrefabInGame>().role = i;
-                ob.GetComponent<RolePrefabInGame>().roleType = localPlayer.rolesList.values[i].roleType;
+                ob.GetComponent<RolePrefabInGame>().roleType = stuff.rolesList.values[i].roleType;
 
-                ob.transform.GetChild(1).GetComponent<Text>().color = Role.GetNeededColorForText(localPlayer.rolesList.values[i].roleType);
-                ob.transform.GetChild(1).GetComponent<Text>().text = Role.GetNeededString(localPlayer.rolesList.values[i].roleType);
-                ob.transform.GetChild(0).GetComponent<Image>().color = Role.GetNeededColorForPannel(localPlayer.rolesList.values[i].roleType);
+                ob.transform.GetChild(1).GetComponent<Text>().color = Role.GetNeededColorForText(stuff.rolesList.values[i].roleType);
+                ob.transform.GetChild(1).GetComponent<Text>().text = Role.GetNeededString(stuff.rolesList.values[i].roleType);
+                ob.transform.GetChild(0).GetComponent<Image>().color = Role.GetNeededColorForPannel(stuff.rolesList.values[i].roleType);
 
                 RolesGameObject.Add(ob);
             }
@@ -411,7 +411,7 @@ public class TutorialGameManager : MonoBehaviour
                     FindObjectOfType<WriteMessage>().Send(str, 4);
                 }
                 else if (System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds < 20 && 
-                    !convertedToVotingFace)
+                    !convertedToVotingPhase)
                 {
                     convertedToResults = false;
                     votingPannel.SetActive(false);
@@ -422,14 +422,14 @@ public class TutorialGameManager : MonoBehaviour
                         GuiltyInnocentButtons.GetComponent<SelectBetween2>().SetBothInactive();
                     }
 
-                    convertedToVotingFace = true;
+                    convertedToVotingPhase = true;
                     needsToGetData = false;
                 }
                 else if (!didTheFirstThingAtTrial)
                 {    
                     SkipPanel.SetActive(false);
                     GetPlayersVotesAndTargets();
-                    convertedToVotingFace = false;
+                    convertedToVotingPhase = false;
                     votingPannel.SetActive(true);
                     didTheFirstThingAtTrial = true;
                     sentExecutionMessage = false;
@@ -437,7 +437,7 @@ public class TutorialGameManager : MonoBehaviour
 
                     string acctMsg;
 
-                    string str1 = string.Empty;
+                    string accusedName = string.Empty;
 
                     foreach (Ethan itr in ethans)
                     {
@@ -448,20 +448,20 @@ public class TutorialGameManager : MonoBehaviour
                         {
                             itr.Accused = true;
                             idOfAccused = itr.playerId;
-                            str1 = GetPlayerWithId(itr.playerId).name;
+                            accusedName = GetPlayerWithId(itr.playerId).name;
                         }
                     }
 
                     DeleteVotesOfAllPlayers();
 
                     if (!GetMyEthan().Accused)
-                        acctMsg = str1 + " has been accused for conspiracy against town and has " + (int)(System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds - 20) + " seconds to defend himself.";
+                        acctMsg = accusedName + " has been accused for conspiracy against town and has " + (int)(System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds - 20) + " seconds to defend himself.";
                     else
                         acctMsg = "You have been accused for crime against the town. Claim your role or say any defence you want so you don't get lynched. You have " + (int)(System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds - 20) + " seconds.";
 
                     FindObjectOfType<WriteMessage>().Send(acctMsg, 3.7f);
                 }
-                else if (!convertedToVotingFace)
+                else if (!convertedToVotingPhase)
                     votingPannel.transform.GetChild(0).GetComponent<Text>().text = "Vote in " + ((int)System.DateTime.Parse(stuff.lobby.endDefenceDate).Subtract(System.DateTime.Now).TotalSeconds - 20);
             }
         }
@@ -472,11 +472,11 @@ public class TutorialGameManager : MonoBehaviour
         {
             // A day date being set means any trial is over, so every trial flag is cleared and the
             // trial steps can run again next time.
-            if(didStartTrial || convertedToVotingFace || didTheFirstThingAtTrial || convertedToResults)
+            if(didStartTrial || convertedToVotingPhase || didTheFirstThingAtTrial || convertedToResults)
             {
                 convertedToResults = false;
 
-                convertedToVotingFace = false;
+                convertedToVotingPhase = false;
 
                 didStartTrial = false;
                 didTheFirstThingAtTrial = false;
@@ -575,7 +575,7 @@ public class TutorialGameManager : MonoBehaviour
                 break;
 
             case GameState.ConversionToConversionToDay:
-                ConvertToConverstionToDay();
+                ConvertToConversionToDay();
                 break;
 
             #endregion
@@ -617,7 +617,7 @@ public class TutorialGameManager : MonoBehaviour
 #pragma warning restore CS0162 // Unreachable code detected
     }
 
-    bool convertedToVotingFace, convertedToNight, sentExecutionMessage;
+    bool convertedToVotingPhase, convertedToNight, sentExecutionMessage;
     private void ConvertToBeforeShowResults()
     {
         votingPannel.SetActive(false);
@@ -822,7 +822,7 @@ public class TutorialGameManager : MonoBehaviour
         Internet.GetDataFrom("SkipDay.php?id=" + FindObjectOfType<PrivateStuff>().player.id);
     }
 
-    private void Won(Alingment alig)
+    private void Won(Alingment alignment)
     {
         StartCoroutine(LeaveGame());
         SkipPanel.SetActive(false);
@@ -837,7 +837,7 @@ public class TutorialGameManager : MonoBehaviour
         dayTimerPanel.SetActive(false);
         nightTimerPanel.SetActive(false);
 
-        wonAlingment = alig; //Alingment won by
+        wonAlingment = alignment; //Alingment won by
 
         DoEndGameStuff();
     }
@@ -908,24 +908,24 @@ public class TutorialGameManager : MonoBehaviour
     {
         int nrJailed = 0;
 
-        string str = null;
+        string jailedNames = null;
 
 
         foreach (Ethan itr in ethans)
             if(itr.jailed) {
                 // Names are joined with commas. The verb form depends on how many were jailed.
                 if (nrJailed != 0)
-                    str += ", ";
+                    jailedNames += ", ";
 
                 nrJailed++;
 
-                str += itr.Name;
+                jailedNames += itr.Name;
             }
         if (nrJailed > 1)
-            str = str + " were jailed last night and didn't do their actions.";
+            jailedNames = jailedNames + " were jailed last night and didn't do their actions.";
         if (nrJailed == 1)
-            str = str + " was jailed last night and didn't do his action.";
-        if (nrJailed > 0) JailedChat.Write(str, 5);
+            jailedNames = jailedNames + " was jailed last night and didn't do his action.";
+        if (nrJailed > 0) JailedChat.Write(jailedNames, 5);
 
 
         Ethan myEthan = GetMyEthan();
@@ -1100,7 +1100,7 @@ public class TutorialGameManager : MonoBehaviour
         convertedToNight = false;
 
         GameObject ob = Instantiate(DayCounterPrefab, GameObject.Find("GoodCanvas").transform);
-        // Daylight colour, also used in ConvertToConverstionToDay.
+        // Daylight colour, also used in ConvertToConversionToDay.
         FindObjectOfType<Light>().color = new Color32(255, 244, 214, 255);
         // The day counter advances here, before the night's actions resolve.
         currentDay++;
@@ -1137,9 +1137,9 @@ public class TutorialGameManager : MonoBehaviour
         // values there match the Ethans.
         foreach (Player pl in stuff.playersList.values)
         {
-            Ethan ehh = GetEthanWithId(pl.id);
-            pl.role = (int)ehh.myRole;
-            pl.alive = ehh.isAlive;
+            Ethan ethan = GetEthanWithId(pl.id);
+            pl.role = (int)ethan.myRole;
+            pl.alive = ethan.isAlive;
         }
 
         yield return new WaitForSeconds(4.6f);
@@ -1469,7 +1469,7 @@ public class TutorialGameManager : MonoBehaviour
     }
 
 
-    private void ConvertToConverstionToDay()
+    private void ConvertToConversionToDay()
     {
 
         // Jail lasts one night, so it is cleared at dawn.
@@ -1534,10 +1534,10 @@ public class TutorialGameManager : MonoBehaviour
     {
         if (firstSeconds >= 0)
             firstSeconds -= Time.deltaTime;
-        // Startt runs once, 0.2 seconds after start, once PrivateStuff's lists are filled in.
+        // CreateGame runs once, 0.2 seconds after start, once PrivateStuff's lists are filled in.
         if (waitABit < 0 && !doOnce)
         {
-            Startt();
+            CreateGame();
             doOnce = true;
         }
         else
@@ -1701,7 +1701,7 @@ public class TutorialGameManager : MonoBehaviour
             }
         }
     }
-    private void DoStuffHere(string name, int id)
+    private void SendVote(string name, int id)
     {
         foreach (PlayerInstance ob in FindObjectsOfType<PlayerInstance>())
             if (ob.isLocalPlayer)
@@ -1751,7 +1751,7 @@ public class TutorialGameManager : MonoBehaviour
         {
             case 5:
                 TutorialPannels[current].SetActive(true);
-                StartCoroutine(four());
+                StartCoroutine(makeNight1());
                 break;
             case 14:
                 TutorialPannels[current].SetActive(true);
@@ -1782,7 +1782,7 @@ public class TutorialGameManager : MonoBehaviour
                 TutorialPannels[current].SetActive(true);
                 break;
             case 33:
-                StartCoroutine(fourr());
+                StartCoroutine(endTutorial());
                 break;
             default:
                 TutorialPannels[current].SetActive(true);
@@ -1798,7 +1798,7 @@ public class TutorialGameManager : MonoBehaviour
     /// <summary>
     /// Hides the page while the night transition runs, then moves on after about 12.8 seconds.
     /// </summary>
-    IEnumerator four()
+    IEnumerator makeNight1()
     {
         // Putting the day end 5 seconds ahead makes Update's day region run NightTransition.
         FindObjectOfType<PrivateStuff>().lobby.endDayDate =DateTime.Now.AddSeconds(5).ToString();
@@ -1813,7 +1813,7 @@ public class TutorialGameManager : MonoBehaviour
     /// <summary>
     /// Ends the tutorial: fades to black, steps through the last pages, and loads scene 1.
     /// </summary>
-    IEnumerator fourr()
+    IEnumerator endTutorial()
     {
         FindObjectOfType<PrivateStuff>().lobby.endDayDate = DateTime.Now.AddSeconds(5).ToString();
         yield return new WaitForSeconds(3.5f);
