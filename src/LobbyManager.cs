@@ -641,21 +641,21 @@ public class LobbyManager : MonoBehaviour
 
                 foreach (Player p in FindObjectOfType<PrivateStuff>().playersList.values)
                 {
-                    GameObject objec = Instantiate(namePrefab, GameObject.Find("PlaceForList").transform);
+                    GameObject newName = Instantiate(namePrefab, GameObject.Find("PlaceForList").transform);
 
-                    objec.transform.GetChild(0).gameObject.GetComponent<Text>().text = p.name;
+                    newName.transform.GetChild(0).gameObject.GetComponent<Text>().text = p.name;
 
                     if (!p.ready)
                     {
-                        objec.transform.GetChild(1).gameObject.SetActive(false);
+                        newName.transform.GetChild(1).gameObject.SetActive(false);
                     }
 
                     if (!p.host)
                     {
-                        objec.transform.GetChild(2).gameObject.SetActive(false);
+                        newName.transform.GetChild(2).gameObject.SetActive(false);
                     }
 
-                    Names.Add(objec);
+                    Names.Add(newName);
                 }
                 timer = 0;
             }

@@ -260,8 +260,8 @@ public class LobbyTutorial : MonoBehaviour
             return;
         }
         // Only the local host player may open or close the add-role panel.
-        PlayerLobbySpawner[] localplayer = FindObjectsOfType<PlayerLobbySpawner>();
-        foreach (PlayerLobbySpawner localPlayer in localplayer)
+        PlayerLobbySpawner[] spawners = FindObjectsOfType<PlayerLobbySpawner>();
+        foreach (PlayerLobbySpawner localPlayer in spawners)
         {
             if (localPlayer.isHost && localPlayer.isLocalPlayer)
             {
@@ -390,8 +390,8 @@ public class LobbyTutorial : MonoBehaviour
     /// </summary>
     public void Ready()
     {
-        PlayerLobbySpawner[] localplayer = FindObjectsOfType<PlayerLobbySpawner>();
-        foreach (PlayerLobbySpawner localPlayer in localplayer)
+        PlayerLobbySpawner[] spawners = FindObjectsOfType<PlayerLobbySpawner>();
+        foreach (PlayerLobbySpawner localPlayer in spawners)
         {
             if (localPlayer.isLocalPlayer)
             {
@@ -406,8 +406,8 @@ public class LobbyTutorial : MonoBehaviour
     /// </summary>
     public void CancelReady()
     {
-        PlayerLobbySpawner[] localplayer = FindObjectsOfType<PlayerLobbySpawner>();
-        foreach (PlayerLobbySpawner localPlayer in localplayer)
+        PlayerLobbySpawner[] spawners = FindObjectsOfType<PlayerLobbySpawner>();
+        foreach (PlayerLobbySpawner localPlayer in spawners)
         {
             if (localPlayer.isLocalPlayer)
             {
@@ -438,8 +438,8 @@ public class LobbyTutorial : MonoBehaviour
     private bool IsNetworkOn()
     {
         int count = 0;
-        PlayerLobbySpawner[] localplayer = FindObjectsOfType<PlayerLobbySpawner>();
-        foreach (PlayerLobbySpawner localPlayer in localplayer)
+        PlayerLobbySpawner[] spawners = FindObjectsOfType<PlayerLobbySpawner>();
+        foreach (PlayerLobbySpawner localPlayer in spawners)
         {
             count++;
         }
@@ -691,47 +691,47 @@ public class LobbyTutorial : MonoBehaviour
     /// </summary>
     private bool AddedRoles2()
     {
-        int randomasked = 1;
+        int randomTownAsked = 1;
         int sheriffAsked = 1;
         int randomMafiaAsked = 1;
         int escortAsked = 1;
         int jailorAsked = 1;
-        int NeutralEvilasked = 1;
+        int neutralEvilAsked = 1;
 
-        foreach (Role rol in rolesList.values)
+        foreach (Role role in rolesList.values)
         {
-            if (rol == null)
+            if (role == null)
             {
                 continue;
             }
-            if (rol.roleType == RoleType.RandomTown)
+            if (role.roleType == RoleType.RandomTown)
             {
-                randomasked--;
+                randomTownAsked--;
                 continue;
             }
-            else if (rol.roleType == RoleType.Sheriff)
+            else if (role.roleType == RoleType.Sheriff)
             {
                 sheriffAsked--;
                 continue;
             }
-            else if (rol.roleType == RoleType.RandomMafia)
+            else if (role.roleType == RoleType.RandomMafia)
             {
                 randomMafiaAsked--;
                 continue;
             }
-            else if (rol.roleType == RoleType.Escort)
+            else if (role.roleType == RoleType.Escort)
             {
                 escortAsked--;
                 continue;
             }
-            else if (rol.roleType == RoleType.Jailor)
+            else if (role.roleType == RoleType.Jailor)
             {
                 jailorAsked--;
                 continue;
             }
-            else if (rol.roleType == RoleType.NeutralEvil)
+            else if (role.roleType == RoleType.NeutralEvil)
             { 
-                NeutralEvilasked--;
+                neutralEvilAsked--;
                 continue;
             }
             else
@@ -741,7 +741,7 @@ public class LobbyTutorial : MonoBehaviour
         }
 
         // Together these comparisons require every counter to equal zero.
-        if (randomasked == sheriffAsked && sheriffAsked == randomMafiaAsked && randomMafiaAsked == escortAsked && escortAsked == jailorAsked && jailorAsked ==0 && jailorAsked == NeutralEvilasked)
+        if (randomTownAsked == sheriffAsked && sheriffAsked == randomMafiaAsked && randomMafiaAsked == escortAsked && escortAsked == jailorAsked && jailorAsked ==0 && jailorAsked == neutralEvilAsked)
             return true;
 
         return false;
@@ -753,39 +753,39 @@ public class LobbyTutorial : MonoBehaviour
     /// </summary>
     private bool AddedRoles()
     {
-        int randomasked = 1;
+        int randomTownAsked = 1;
         int sheriffAsked = 1;
         int randomMafiaAsked = 2;
         int escortAsked = 1;
         int jailorAsked = 1;
 
-        foreach (Role rol in rolesList.values)
+        foreach (Role role in rolesList.values)
         {
-            if (rol == null)
+            if (role == null)
             {
                 continue;
             }
-            if (rol.roleType == RoleType.RandomTown)
+            if (role.roleType == RoleType.RandomTown)
             {
-                randomasked--;
+                randomTownAsked--;
                 continue;
             }
-            else if (rol.roleType == RoleType.Sheriff)
+            else if (role.roleType == RoleType.Sheriff)
             {
                 sheriffAsked--;
                 continue;
             }
-            else if (rol.roleType == RoleType.RandomMafia)
+            else if (role.roleType == RoleType.RandomMafia)
             {
                 randomMafiaAsked--;
                 continue;
             }
-            else if (rol.roleType == RoleType.Escort)
+            else if (role.roleType == RoleType.Escort)
             {
                 escortAsked--;
                 continue;
             }
-            else if (rol.roleType == RoleType.Jailor)
+            else if (role.roleType == RoleType.Jailor)
             {
                 jailorAsked--;
                 continue;
@@ -796,7 +796,7 @@ public class LobbyTutorial : MonoBehaviour
             }
         }
 
-        if (randomasked == sheriffAsked && sheriffAsked == randomMafiaAsked && randomMafiaAsked == escortAsked && escortAsked == jailorAsked && jailorAsked == 0)
+        if (randomTownAsked == sheriffAsked && sheriffAsked == randomMafiaAsked && randomMafiaAsked == escortAsked && escortAsked == jailorAsked && jailorAsked == 0)
             return true;
 
         return false;

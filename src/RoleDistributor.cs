@@ -20,7 +20,7 @@ public class RoleDistributor : NetworkBehaviour
     [ClientRpc]
     public void RpcGivePlayerRoles(int playerRole1, int playerRole2, int playerRole3, int playerRole4, int playerRole5, int playerRole6
         , int playerRole7, int playerRole8, int playerRole9, int playerRole10, int playerRole11, int playerRole12, int playerRole13, int playerRole14
-        , int playerRole15,int realRoless)
+        , int playerRole15,int realRolesCount)
     {
         // The server already holds the list it sent, so only clients overwrite it here.
         if (!isServer)
@@ -62,7 +62,7 @@ public class RoleDistributor : NetworkBehaviour
     /// <summary>
     /// Runs once from Update after waitABit, on the server only.
     /// </summary>
-    void Startt()
+    void DealRoles()
     {
         //It will happen only for host, cuz clients dont need it
         if (isServer)
@@ -138,7 +138,7 @@ public class RoleDistributor : NetworkBehaviour
         //Here we call a fucntion after some seconds, cuz otherwise Awake gets called before
         if (waitABit <= 0 && !doOnce)
         {
-            Startt();
+            DealRoles();
             doOnce = true;
         }
         else

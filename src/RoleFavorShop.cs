@@ -23,10 +23,10 @@ public class RoleFavorShop : MonoBehaviour
 		string user = PlayerPrefs.GetString ("User");
 		string pass = PlayerPrefs.GetString ("Pass");
 
-		string result1 = Internet.GetDataFrom("Login.php?name=\""+user+"\"&pass=\""+System.Uri.EscapeDataString(pass)+"\"");
+		string response = Internet.GetDataFrom("Login.php?name=\""+user+"\"&pass=\""+System.Uri.EscapeDataString(pass)+"\"");
 
-		if(result1!="Error"){
-			FindObjectOfType<PrivateStuff>().player = JsonUtility.FromJson<Player>(result1);
+		if(response!="Error"){
+			FindObjectOfType<PrivateStuff>().player = JsonUtility.FromJson<Player>(response);
 		}
 		
 

@@ -136,8 +136,8 @@ public class StartManager : NetworkBehaviour
             string code = Internet.GetDataFrom("ActivateCode.php?id=" + id + "&code='" + name + "'");
 
             ShowMessagePanel(code);
-            string responser = Internet.GetDataFrom("GetRewards.php?id=" + FindObjectOfType<PrivateStuff>().player.id);
-            FindObjectOfType<PrivateStuff>().rewards = JsonUtility.FromJson<PrivateStuff.Rewards>(responser);
+            string rewardsResponse = Internet.GetDataFrom("GetRewards.php?id=" + FindObjectOfType<PrivateStuff>().player.id);
+            FindObjectOfType<PrivateStuff>().rewards = JsonUtility.FromJson<PrivateStuff.Rewards>(rewardsResponse);
         }
         else
         {
@@ -227,8 +227,8 @@ public class StartManager : NetworkBehaviour
 
                 LoginPanel.SetActive(false);
                 DisplayName.text = user;
-                string responser = Internet.GetDataFrom("GetRewards.php?id=" + FindObjectOfType<PrivateStuff>().player.id);
-                FindObjectOfType<PrivateStuff>().rewards = JsonUtility.FromJson<PrivateStuff.Rewards>(responser);
+                string rewardsResponse = Internet.GetDataFrom("GetRewards.php?id=" + FindObjectOfType<PrivateStuff>().player.id);
+                FindObjectOfType<PrivateStuff>().rewards = JsonUtility.FromJson<PrivateStuff.Rewards>(rewardsResponse);
             }
         }
 
@@ -272,8 +272,8 @@ public class StartManager : NetworkBehaviour
             DisplayName.text = user;
             FindObjectOfType<StartTutorial>().StartTut();
 
-            string responser = Internet.GetDataFrom("GetRewards.php?id=" + FindObjectOfType<PrivateStuff>().player.id);
-            FindObjectOfType<PrivateStuff>().rewards = JsonUtility.FromJson<PrivateStuff.Rewards>(responser);
+            string rewardsResponse = Internet.GetDataFrom("GetRewards.php?id=" + FindObjectOfType<PrivateStuff>().player.id);
+            FindObjectOfType<PrivateStuff>().rewards = JsonUtility.FromJson<PrivateStuff.Rewards>(rewardsResponse);
         }
         else
         {
@@ -318,8 +318,8 @@ public class StartManager : NetworkBehaviour
 
             LoginPanel.SetActive(false);
             DisplayName.text = user;
-            string responser = Internet.GetDataFrom("GetRewards.php?id=" + FindObjectOfType<PrivateStuff>().player.id);
-            FindObjectOfType<PrivateStuff>().rewards = JsonUtility.FromJson<PrivateStuff.Rewards>(responser);
+            string rewardsResponse = Internet.GetDataFrom("GetRewards.php?id=" + FindObjectOfType<PrivateStuff>().player.id);
+            FindObjectOfType<PrivateStuff>().rewards = JsonUtility.FromJson<PrivateStuff.Rewards>(rewardsResponse);
         }
 
     }

@@ -26,11 +26,11 @@ public class TestGameManager : MonoBehaviour
             FindObjectOfType<Camera>().transform.position += (Vector3.up - Vector3.forward) * 0.5f;
         }
         // With 6 players each seat is 60 degrees further round than the previous one.
-        float rotateAllAtOnce = 360f / playerCount;
+        float degreeSpacing = 360f / playerCount;
         GameObject direction = GameObject.Find("Direction");
 
         // Each seat starts turned 180 degrees so it faces the centre.
-        float rotateGood = 180f;
+        float currentRotation = 180f;
 
         //Modify the radius
         if (playerCount > 8)
@@ -49,13 +49,13 @@ public class TestGameManager : MonoBehaviour
         //we do this to get each player a position
         foreach (TestPlayerLobbySpawner player in FindObjectsOfType<TestPlayerLobbySpawner>())
         {
-            GameObject sea = Instantiate(playerPrefab);
-            sea.transform.position = direction.transform.forward * radius;
-            sea.transform.Rotate(new Vector3(0, rotateGood, 0));
+            GameObject seat = Instantiate(playerPrefab);
+            seat.transform.position = direction.transform.forward * radius;
+            seat.transform.Rotate(new Vector3(0, currentRotation, 0));
             // Depends on the prefab's child order to reach the name label.
-            sea.transform.GetChild(1).GetChild(0).GetChild(1).gameObject.GetComponent<Text>().text = player.Name;
-            rotateGood += rotateAllAtOnce;
-            direction.transform.Rotate(new Vector3(0, rotateAllAtOnce, 0));
+            seat.transform.GetChild(1).GetChild(0).GetChild(1).gameObject.GetComponent<Text>().text = player.Name;
+            currentRotation += degreeSpacing;
+            direction.transform.Rotate(new Vector3(0, degreeSpacing, 0));
         }
     }
 
