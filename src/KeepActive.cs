@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class blabla : MonoBehaviour
+public class KeepActive : MonoBehaviour
 {
 	public GameObject prefab;
 	
