@@ -572,10 +572,10 @@ public class LobbyTutorial : MonoBehaviour
     {
         TutorialPannels[current].SetActive(false);
         current++;
-        SpecialStuff(current);
+        OpenPage(current);
     }
 
-    private void SpecialStuff(int page)
+    private void OpenPage(int page)
     {
         switch (page)
         {

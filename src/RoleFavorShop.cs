@@ -14,11 +14,11 @@ public class RoleFavorShop : MonoBehaviour
 			FindObjectOfType<ShopManager>().NotEnoughMoney();
 
 		} else {
-			StartCoroutine(GetStuff());
+			StartCoroutine(RefreshPlayer());
 		}
 	}
 
-	IEnumerator GetStuff(){
+	IEnumerator RefreshPlayer(){
 		yield return new WaitForSeconds(0.5f);
 		string user = PlayerPrefs.GetString ("User");
 		string pass = PlayerPrefs.GetString ("Pass");

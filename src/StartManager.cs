@@ -368,12 +368,12 @@ public class StartManager : NetworkBehaviour
 
         if (needsUpdate)
         {
-            StartCoroutine(GetStuff());
+            StartCoroutine(RefreshPlayer());
             needsUpdate = false;
         }
     }
 
-    IEnumerator GetStuff()
+    IEnumerator RefreshPlayer()
     {
         
         yield return new WaitForSeconds(0.5f);

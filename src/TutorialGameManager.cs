@@ -1733,19 +1733,19 @@ public class TutorialGameManager : MonoBehaviour
         {
             TutorialPannels[current].SetActive(false);
             current++;
-            SpecialStuff(current);
+            OpenPage(current);
         }
         else if(code == 2 && current == 1)
         {
             TutorialPannels[current].SetActive(false);
             current++;
-            SpecialStuff(current);
+            OpenPage(current);
         }
     }
     /// <summary>
     /// Page numbers that start scripted events; every other page just shows its panel.
     /// </summary>
-    private void SpecialStuff(int page)
+    private void OpenPage(int page)
     {
         switch (page)
         {
